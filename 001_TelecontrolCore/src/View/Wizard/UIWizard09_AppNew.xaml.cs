@@ -1,0 +1,36 @@
+namespace TelecontrolCore.View.Wizard
+{
+    //************************************************************************
+    using System.Windows;
+    using System.Windows.Controls;
+    //-----------------------
+    using TelecontrolCore.ViewModel.MVVM;
+    using TelecontrolCore.Data.Language;
+    using TelecontrolCore.ViewModel.Wizard;
+
+    public partial class UIWizard09_AppNew : System.Windows.Controls.UserControl
+    {        
+        /// <summary>
+        /// Инициализация окна установки нового приложения. 
+        /// </summary>
+        public UIWizard09_AppNew()
+        {
+            this.InitializeComponent();
+
+            // Runs after InitializeComponent, because the language can only be applied once the
+            // XAML has built the controls it translates.
+            CLanguageModel.SetLanguage(this);
+        }
+
+        public IWizard ViewModel
+        {
+            get
+            {
+                // Each read looks the view model up under the resource key "_cViewModel"; the cast
+                // fails if that resource is of another type.
+                return (CUIWizard09_AppNew_ViewModel)this.FindResource("_cViewModel");
+            }
+        }
+    } 
+    //************************************************************************
+}
