@@ -29,13 +29,8 @@ namespace Oblerio.DRAVABEX.Shared.Controls.ContextMenu
 
 		public const double PADDING_THICKNESS_VALUE = 1D;
 
-		/// <summary>
-		/// Thickness takes left, top, right, bottom, so passing left, right, top, bottom gives 0,
-		/// 0, 5, 5 only because left and right are both zero; changing them needs the argument
-		/// order corrected.
-		/// </summary>
 		public static readonly Thickness DravabexContextMenuMarginThickness
-			= new Thickness(MARGIN_LEFT_VALUE, MARGIN_RIGHT_VALUE, MARGIN_TOP_VALUE, MARGIN_BOTTOM_VALUE);
+			= new Thickness(MARGIN_LEFT_VALUE, MARGIN_TOP_VALUE, MARGIN_RIGHT_VALUE, MARGIN_BOTTOM_VALUE);
 
 		public const int MARGIN_LEFT_VALUE = 0;
 
