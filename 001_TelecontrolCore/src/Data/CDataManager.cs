@@ -1,6 +1,7 @@
 using TelecontrolCore.Data.AppProperties;
 using TelecontrolCore.Data.Mapping;
 using TelecontrolCore.Data.Protocol;
+using TelecontrolCore.Data.PropertyModel;
 using TelecontrolCore.Data.Status;
 
 using System;
@@ -52,6 +53,32 @@ namespace TelecontrolCore.Data
         public static CProjectList ProjectList { get; set; } = new CProjectList();
         public static IStatusLogging StatusLogging { get; private set; } = new CStatusLogging();
         public static CMappingList MappingList { get; private set; } = new CMappingList();
+
+        /// <summary>
+        /// Shared start-up of the standalone program and the plug-in: reads the property model and
+        /// gives the lists a current project and mapping. AppProperties read their file when they
+        /// are created.
+        /// </summary>
+        public static void StartUp()
+        {
+            CPropertyModel.ReadPropertyModel();
+
+            ProjectList.AddProject(new CProject());
+
+            // Created after the property model is read, so the local module made by the
+            // constructor gets its text, as ProjectNew makes it.
+            MappingList.AddMappingItem(new CMapping());
+
+            AcceptChanges(true);
+        }
+
+        /// <summary>
+        /// Saves the application settings (window position, language, preselections) at the end.
+        /// </summary>
+        public static void ShutDown()
+        {
+            AppProperties.Save();
+        }
 
         /// <summary>
         /// Clears the held lists but keeps the instances, so references taken earlier stay valid.

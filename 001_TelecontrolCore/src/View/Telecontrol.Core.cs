@@ -12,6 +12,8 @@ namespace TelecontrolCore.View {
         /// </summary>
         public WindowAddDevice() {
             InitializeComponent();
+
+            Data.Language.CLanguageModel.SetLanguage(this);
         }
     }
 }
@@ -30,6 +32,14 @@ namespace TelecontrolCore.View {
         /// </summary>
         public WindowDatabase() {
             InitializeComponent();
+
+            Data.Language.CLanguageModel.SetLanguage(this);
+
+            // Grid columns are not controls, so SetLanguage does not reach their headers.
+            dgDatabase_Name.Header = Data.Language.CLanguageModel.GetText("dgDatabase_Name");
+            dgDatabase_OrderNum.Header = Data.Language.CLanguageModel.GetText("dgDatabase_OrderNum");
+            dgDatabase_Version.Header = Data.Language.CLanguageModel.GetText("dgDatabase_Version");
+            dgDatabase_Firmware.Header = Data.Language.CLanguageModel.GetText("dgDatabase_Firmware");
         }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using TelecontrolCore.Data.Language;
+using TelecontrolCore.Data.Mapping.Objects;
 using TelecontrolCore.Data.Protocol;
 using TelecontrolCore.Data.Protocol.Basic;
 using TelecontrolCore.Data.PropertyModel;
@@ -249,10 +250,13 @@ namespace TelecontrolCore.Data.CSV
                         if (!string.IsNullOrEmpty(cProp.Value.TypeDir))
                         {
                             // Address-type fields are stored as the signal's ID, not the address
-                            // text; an unknown address leaves the default.
+                            // text; a '#' address stands for the signal's pre-process and gives
+                            // its PreProcessID, as the export read it. An unknown address leaves
+                            // the default.
                             if (CDataManager.MappingList.Current.ExistsSignal(sValue))
                             {
-                                cProp.Value.Value = CDataManager.MappingList.Current.GetElement(sValue).ID.ToString();
+                                IMappingItem itfSignal = CDataManager.MappingList.Current.GetElement(sValue);
+                                cProp.Value.Value = (sValue.StartsWith("#") ? ((CSignal)itfSignal).PreProcessID : itfSignal.ID).ToString();
                             }
                             else
                             {

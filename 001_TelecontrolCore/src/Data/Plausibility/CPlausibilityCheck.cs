@@ -8,7 +8,6 @@ using TelecontrolCore.Data.Protocol.Basic;
 using TelecontrolCore.Data.Protocol.DNP3;
 using TelecontrolCore.Data.Protocol.IEC60870;
 using TelecontrolCore.Data.Status;
-using TelecontrolCore.Data.Utilities;
 using TelecontrolCore.Data.Language;
 
 namespace TelecontrolCore.Data.Plausibility

@@ -23,6 +23,26 @@ namespace TelecontrolCore.Data.PropertyModel
         }
 
         /// <summary>
+        /// Time tag index of an IEC 60870 information object, as CBaseObjectServer stores it.
+        /// </summary>
+        public enum IndexTimeIEC60870
+        {
+            TimeIndex24BitNorm = 0,
+            Time24BitIP = 1,
+            TimeIndex56BitIP = 2
+        }
+
+        /// <summary>
+        /// Measured value kind of an IEC 60870 information object (the ENUM_MeasuredValue IDs).
+        /// </summary>
+        public enum IndexMeasureIEC60870
+        {
+            Norm = 0,
+            Scaled = 1,
+            ShortInt = 2
+        }
+
+        /// <summary>
         /// Description of one configurable object type. Class is matched case-insensitively against
         /// a .NET type's short name.
         /// </summary>

@@ -30,7 +30,7 @@ namespace TelecontrolCore.Data.Protocol
             // The new text is passed on unchanged.
             if (cProperty.Name == "Projectname")
             {
-                TelecontrolCore.CDataManager.AppProperties.ApplicationName = sNewValue;
+                TelecontrolCore.Data.CDataManager.AppProperties.ApplicationName = sNewValue;
             }
         }
 

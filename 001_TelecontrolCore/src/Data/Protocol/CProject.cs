@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
-using TelecontrolCore.Data.Global;
 using TelecontrolCore.Data.Language;
 using TelecontrolCore.Data.Protocol.Basic;
 using TelecontrolCore.Data.Protocol.DNP3.DataObject;
 using TelecontrolCore.Data.PropertyModel;
-using TelecontrolCore.GUI.Controls;
-
 namespace TelecontrolCore.Data.Protocol
 {
     public class CProject : IList<IBaseElement>, IPropertyListEvent
@@ -22,7 +19,8 @@ namespace TelecontrolCore.Data.Protocol
         {
             Add,
             Remove,
-            Clear
+            Clear,
+            ProjectChanged
         }
 
         public event Action<List<CProperty>> ShowProperties
@@ -459,7 +457,7 @@ namespace TelecontrolCore.Data.Protocol
         }
         private void UpdateObjectIndex(IBaseElement iElement)
         {
-            if (iElement is IDataObject)
+            if (iElement is DNP3.DataObject.IDataObject)
             {
                 // Indexes restart at 0 for each concrete type and follow list order. With three
                 // objects of one type, they get 0, 1 and 2, and removing the middle one gives the
@@ -467,7 +465,7 @@ namespace TelecontrolCore.Data.Protocol
                 List<IBaseElement> lItfDataObjects = GetElements<IBaseElement>(iElement.GetType());
                 for (int i = 0; i < lItfDataObjects.Count; i++)
                 {
-                    ((IDataObject)lItfDataObjects[i]).UpdateIndex(i);
+                    ((DNP3.DataObject.IDataObject)lItfDataObjects[i]).UpdateIndex(i);
                 }
             }
         }

@@ -41,12 +41,14 @@ namespace TelecontrolCore.Data.SQL
                     Connection.Open();
 
                     SQLiteCommand Command = Connection.CreateCommand();
-                    // Only the Bootproject table is created here. The Visu table read and written
-                    // below is never created in this file, so those queries fail into the catch
-                    // block unless it already exists.
                     if (!TableExists("Bootproject", Connection))
                     {
                         Command.CommandText = "CREATE TABLE IF NOT EXISTS Bootproject (ID TEXT, Name TEXT, OrderNum TEXT, Version TEXT, Firmware TEXT, Project BLOB, ProjectCRC BLOB, CONSTRAINT ID PRIMARY KEY (ID));";
+                        Command.ExecuteNonQuery();
+                    }
+                    if (!TableExists("Visu", Connection))
+                    {
+                        Command.CommandText = "CREATE TABLE IF NOT EXISTS Visu (ID TEXT, Name TEXT, ZIP BLOB, CONSTRAINT ID PRIMARY KEY (ID));";
                         Command.ExecuteNonQuery();
                     }
 

@@ -7,7 +7,6 @@ using System.Text;
 using System.IO;
 using System.Windows;
 using TelecontrolCore.Data.Language;
-using TelecontrolCore.Data.TelecontrolProject;
 using TelecontrolCore.Data.SQL;
 using TelecontrolCore.Data.XML;
 using TelecontrolCore.Data.Status;

@@ -14,7 +14,6 @@ using TelecontrolCore.Data.Status;
 using TelecontrolCore.Data.PropertyModel;
 using TelecontrolCore.Data.Protocol;
 using TelecontrolCore.Data.Protocol.Basic;
-using TelecontrolCore.UI;
 using TelecontrolCore.Data.Language;
 using TelecontrolCore.Data.Mapping;
 using TelecontrolCore.Data.Mapping.Objects;

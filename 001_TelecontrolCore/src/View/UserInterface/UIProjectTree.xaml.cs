@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
+using TelecontrolCore.Data;
+using TelecontrolCore.Data.Protocol;
 using TelecontrolCore.ViewModel.TreeView;
 
 namespace TelecontrolCore.View.UserInterface
@@ -16,13 +18,40 @@ namespace TelecontrolCore.View.UserInterface
             DependencyProperty.Register("TreeView", typeof(TelecontrolCore.ViewModel.TreeView.CTreeView), typeof(UIProjectTree));
 
         /// <summary>
-        /// The TreeView dependency property is registered without metadata, so its default value is
-        /// null and changing it runs no callback; the panel shows nothing until a host sets or
-        /// binds it.
+        /// Shows the current project: its tree follows the project's updates, and the selected
+        /// node becomes the project's selected element. A host may still set another TreeView.
         /// </summary>
         public UIProjectTree()
         {
             this.InitializeComponent();
+
+            CProject cProject = CDataManager.ProjectList.Current;
+            CTreeView cTreeView = new CTreeView();
+
+            cTreeView.SelectionChanged += cMember =>
+            {
+                if (cMember.IsSelected)
+                    cProject.SelectedElement = cMember.RefElement;
+            };
+
+            cProject.ProjectUpdated += (eEvent, itfElement) =>
+            {
+                switch (eEvent)
+                {
+                    case CProject.ENUM_Event.Add:
+                        cTreeView.AddObject(itfElement);
+                        break;
+                    case CProject.ENUM_Event.Remove:
+                        cTreeView.RemoveObject(itfElement.Parent, itfElement);
+                        break;
+                    case CProject.ENUM_Event.Clear:
+                        cTreeView.Clear();
+                        break;
+                }
+            };
+
+            cTreeView.Show(cProject);
+            this.TreeView = cTreeView;
         }
 
         /// <summary>

@@ -209,7 +209,7 @@ namespace TelecontrolCore.View.UserInterface
                 }
                 else if (cNewControl is FrameButton)
                 {
-                    ((FrameButton)cNewControl).Click += Event_Control_ValueChanged;
+                    ((FrameButton)cNewControl).Click += Event_Control_Click;
                 }
 
                 gdPropertyGrid.Children.Add(cNewControl);                
@@ -307,6 +307,24 @@ namespace TelecontrolCore.View.UserInterface
                 }
 
                 oProp.Value.Value = sValue;
+            }
+        }
+
+        /// <summary>
+        /// A FrameButton opens the properties that the selected element lists under a window,
+        /// which this box does not show, in WindowAdvancedProperties; its OK writes them back.
+        /// </summary>
+        private void Event_Control_Click(object sender, RoutedEventArgs e)
+        {
+            Data.Protocol.Basic.IBaseElement itfElement = CDataManager.ProjectList.Current.SelectedElement;
+            CProperty cWindowProp = itfElement?.Properties.Find(x => !string.IsNullOrEmpty(x.Window));
+
+            if (cWindowProp != null)
+            {
+                WindowAdvancedProperties winAdvancedProperties = new WindowAdvancedProperties() { Owner = Window.GetWindow(this) };
+                winAdvancedProperties.AdvancedProperties = new ViewModel.CAdvancedProperties() { Element = itfElement };
+                winAdvancedProperties.AdvancedProperties.ShowFrameProperties(cWindowProp.Window);
+                winAdvancedProperties.ShowDialog();
             }
         }
 

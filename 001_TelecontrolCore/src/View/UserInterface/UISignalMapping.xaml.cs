@@ -52,7 +52,7 @@ namespace TelecontrolCore.View.UserInterface
             // Tooltips use GetToolTip with two extra arguments, not GetText with four. Each key
             // matches the name of the x:Name of a filter button.
             tbtnSignalMapping_Filter_BO.ToolTip =       CLanguageModel.GetToolTip("tbtnSignalMapping_Filter_BO", "", "");
-            tbtnSignalMapping_Filter_AI.ToolTip =       CLanguageModel.GetToolTip("tbtnSignalMapping_Filter_BI", "", "");
+            tbtnSignalMapping_Filter_AI.ToolTip =       CLanguageModel.GetToolTip("tbtnSignalMapping_Filter_AI", "", "");
             tbtnSignalMapping_Filter_AO.ToolTip =       CLanguageModel.GetToolTip("tbtnSignalMapping_Filter_AO", "", "");
             tbtnSignalMapping_Filter_Local.ToolTip =    CLanguageModel.GetToolTip("tbtnSignalMapping_Filter_Local", "", "");
 

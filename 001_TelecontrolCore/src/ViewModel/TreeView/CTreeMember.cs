@@ -53,6 +53,7 @@ namespace TelecontrolCore.ViewModel.TreeView
 		public ImageSource Image { get; set; }
 
 		private string _Image;
+		private string _Text;
 		public string ImageString
 		{
 			get => _Image;

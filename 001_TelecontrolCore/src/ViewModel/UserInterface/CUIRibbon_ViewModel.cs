@@ -13,7 +13,6 @@ using TelecontrolCore.Data.Plausibility;
 using TelecontrolCore.Data.Protocol.Basic;
 using TelecontrolCore.Data.Protocol.DNP3;
 using TelecontrolCore.Data.Protocol.DNP3.DeviceProfile;
-using TelecontrolCore.Data.Projekt;
 using TelecontrolCore.Data.PropertyModel;
 using TelecontrolCore.Data.Protocol.IEC60870;
 using TelecontrolCore.Data.Protocol.IEC60870.DataObject;
@@ -260,10 +259,6 @@ namespace TelecontrolCore.ViewModel.UserInterface
             }
             set
             {
-                // Notification is raised before the change is applied, so the selector is
-                // refreshed with the previous language.
-                PropChanged("SelectedLanguage");
-
                 CPropertyModel.CSupportedLanguage Result = CPropertyModel.GetSuppLanguages().Find(x => x.Name == value);
                 if (Result != null)
                 {
@@ -274,6 +269,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
                     // An unknown language name falls back to the "en" tag.
                     CDataManager.AppProperties.CurrentLangTag = "en";
                 }
+                PropChanged("SelectedLanguage");
 
                 // Status bar texts depend on the language, so they are refreshed before Actipro's
                 // window command strings are replaced.
@@ -500,9 +496,9 @@ namespace TelecontrolCore.ViewModel.UserInterface
                         WindowCSVLoad.ShowDialog();
 
                         // The CSV dialog's Result carries both the load mode and the cancel
-                        // choice; anything but CANCEL is passed straight to the loader as the
+                        // choice; anything but Cancel is passed straight to the loader as the
                         // mode.
-                        if (WindowCSVLoad.Result != CLoadCSV.ENUM_CSV_LOAD_TYPE.CANCEL)
+                        if (WindowCSVLoad.Result != Enum_LoadType.Cancel)
                         {
                             CLoadCSV.Load(OpenFileDialog.FileName, CDataManager.ProjectList.Current, CDataManager.StatusLogging, WindowCSVLoad.Result);
                         }

@@ -185,7 +185,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
 		//Refresh all views when modules or signals are added / deleted to mapping, for example
 		private void Event_LocalsUpdated(UpdateReason eUpdateReason, CSignal cSignal)
 		{
-			if (eUpdateReason == UpdateReason.Added)
+			if (eUpdateReason == UpdateReason.Add)
 				CDataManager.StatusLogging.AddStatus(ENUM_MSG_TYPE.ENUM_MSG_INFO, null, CLanguageModel.GetText("msgAddLocalVar"), cSignal.Variable, cSignal.DataType.ToString());
 
 			if (eUpdateReason == UpdateReason.Delete)

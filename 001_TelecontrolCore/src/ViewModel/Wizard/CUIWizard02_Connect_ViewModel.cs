@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using TelecontrolCore.ViewModel.MVVM;
 using System.Windows;
-using TelecontrolCore.Data.ConfigFiles;
 using TelecontrolCore.Data;
 using TelecontrolCore.Data.AppProperties;
 using System.Text.RegularExpressions;
@@ -146,10 +145,10 @@ namespace TelecontrolCore.ViewModel.Wizard
             if (!CDataManager.AppProperties.ConnectionList.Exists((x) => x.IPAddress == sIP && x.User == sUser))
             {
                 CDataManager.AppProperties.ConnectionList.Add(new CConnectionPara(sIP, sUser, Password));
-                // Keeps the stored list at ten entries.
+                // Keeps the stored list at ten entries; the oldest one, at index 0, goes.
                 if (CDataManager.AppProperties.ConnectionList.Count > 10)
                 {
-                    CDataManager.AppProperties.ConnectionList.RemoveAt(IPList.Count - 1);
+                    CDataManager.AppProperties.ConnectionList.RemoveAt(0);
                 }
                 PropChanged("IPList");
 

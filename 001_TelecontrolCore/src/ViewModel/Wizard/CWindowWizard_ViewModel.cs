@@ -316,7 +316,7 @@ namespace TelecontrolCore.ViewModel.Wizard
             if (eCommand != WizardCommand.Continue) return;
             // Each of the three version cases applies only when a control application is already
             // on the device; with none present, any version goes to the new-installation step.
-            if (_cDevInfo.VersionInfo == Enum_Bootproject_Version.NewestVersion && _cDevInfo.IsTelecontrolApplicationAvailable)
+            if (_cDevInfo.VersionInfo == Enum_Bootproject_Version.Equal && _cDevInfo.IsTelecontrolApplicationAvailable)
             {
                 Show(CLanguageModel.GetText("msgNewestApplication", _cDevInfo.Project_Version), CLanguageModel.GetText("msgInfo"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 CloseFame?.Invoke();

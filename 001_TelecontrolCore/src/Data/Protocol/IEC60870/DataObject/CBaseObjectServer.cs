@@ -2,7 +2,6 @@ namespace TelecontrolCore.Data.Protocol.IEC60870.DataObject
 {
     using System;
     using TelecontrolCore.Data;
-    using TelecontrolCore.Data.Common;
     using TelecontrolCore.Data.Protocol.Basic;
     using TelecontrolCore.Data.PropertyModel;
 

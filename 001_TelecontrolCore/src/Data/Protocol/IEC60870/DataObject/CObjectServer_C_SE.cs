@@ -1,6 +1,5 @@
 namespace TelecontrolCore.Data.Protocol.IEC60870.DataObject
 {
-    using TelecontrolCore.Data.Common;
     using TelecontrolCore.Data.PropertyModel;
 
     /// <summary>
