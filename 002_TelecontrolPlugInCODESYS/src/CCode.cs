@@ -149,29 +149,21 @@ namespace TelecontrolPlugIn.CODESYS
         {
             switch (eDataType)
             {
-                case ENUM_DataType.User:
-                    return "n";
-                case ENUM_DataType.Int:
+                case ENUM_DataType.INT:
                     return "i";
-                case ENUM_DataType.DInt:
+                case ENUM_DataType.DINT:
                     return "di";
-                case ENUM_DataType.Real:
+                case ENUM_DataType.REAL:
                     return "r";
-                case ENUM_DataType.Byte:
+                case ENUM_DataType.BYTE:
                     return "by";
-                case ENUM_DataType.Word:
+                case ENUM_DataType.WORD:
                     return "w";
-                case ENUM_DataType.DWord:
+                case ENUM_DataType.DWORD:
                     return "dw";
-                case ENUM_DataType.SInt:
+                case ENUM_DataType.SINT:
                     return "si";
-                case ENUM_DataType.UInt:
-                    break;
-                case ENUM_DataType.UDint:
-                    break;
-                case ENUM_DataType.USInt:
-                    break;
-                case ENUM_DataType.Bool:
+                case ENUM_DataType.BOOL:
                     return "x";
                 default:
                     break;
@@ -214,22 +206,22 @@ namespace TelecontrolPlugIn.CODESYS
                 // PreProcessID as text.
                 bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.Input && cSignal.SignalType != ENUM_SignalType.NICONTROLLER && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.I && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
                 {
-                    if (cSignal.DataType == ENUM_DataType.Bool)
+                    if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
                         // A bit address becomes a bit index. For example, "%IX2.3" gives
                         // "aIx[8*2+3]", which evaluates to 19. The right side keeps the address
                         // unchanged.
                         stCode += "TCBase_GV.gfbProcessIO.aIx[8*" + cSignal.Address.ToLower().Replace("%ix", "").Replace(".", "+") + "].xVal := " + cSignal.Address + ";\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.Word || cSignal.DataType == ENUM_DataType.Int)
+                    else if (cSignal.DataType == ENUM_DataType.WORD || cSignal.DataType == ENUM_DataType.INT)
                     {
                         // Word and Int share the word array: "%IW5" gives "aIw[5]". Signal types
                         // other than Bool, word and double-word are emitted nowhere.
                         stCode += "TCBase_GV.gfbProcessIO.aIw[" + cSignal.Address.ToLower().Replace("%iw", "") + "] := " + cSignal.Address + ";\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.DWord || cSignal.DataType == ENUM_DataType.DInt)
+                    else if (cSignal.DataType == ENUM_DataType.DWORD || cSignal.DataType == ENUM_DataType.DINT)
                     {
                         stCode += "TCBase_GV.gfbProcessIO.aId[" + cSignal.Address.ToLower().Replace("%id", "") + "] := " + cSignal.Address + ";\n";
                     }
@@ -242,17 +234,17 @@ namespace TelecontrolPlugIn.CODESYS
             {
                 bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.Output && cSignal.SignalType != ENUM_SignalType.NICONTROLLER && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
                 {
-                    if (cSignal.DataType == ENUM_DataType.Bool)
+                    if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
                         stCode += "TCBase_GV.gfbProcessIO.aQx[8*" + cSignal.Address.ToLower().Replace("%qx", "").Replace(".", "+") + "].xVal := " + cSignal.Address + ";\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.Word || cSignal.DataType == ENUM_DataType.Int)
+                    else if (cSignal.DataType == ENUM_DataType.WORD || cSignal.DataType == ENUM_DataType.INT)
                     {
                         stCode += "TCBase_GV.gfbProcessIO.aQw[" + cSignal.Address.ToLower().Replace("%qw", "") + "] := " + cSignal.Address + ";\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.DWord || cSignal.DataType == ENUM_DataType.DInt)
+                    else if (cSignal.DataType == ENUM_DataType.DWORD || cSignal.DataType == ENUM_DataType.DINT)
                     {
                         stCode += "TCBase_GV.gfbProcessIO.aQd[" + cSignal.Address.ToLower().Replace("%qd", "") + "] := " + cSignal.Address + ";\n";
                     }
@@ -288,18 +280,18 @@ namespace TelecontrolPlugIn.CODESYS
             {
                 bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.Output && cSignal.SignalType != ENUM_SignalType.NICONTROLLER && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
                 {
-                    if (cSignal.DataType == ENUM_DataType.Bool)
+                    if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
                         // The same index rule as the inputs: "%QX1.0" is written from aQx[8*1+0].
                         stCode += cSignal.Address + " := TCBase_GV.gfbProcessIO.aQx[8*" + cSignal.Address.ToLower().Replace("%qx", "").Replace(".", "+") + "].xVal;\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.Word || cSignal.DataType == ENUM_DataType.Int)
+                    else if (cSignal.DataType == ENUM_DataType.WORD || cSignal.DataType == ENUM_DataType.INT)
                     {
                         stCode += cSignal.Address + " := TCBase_GV.gfbProcessIO.aQw[" + cSignal.Address.ToLower().Replace("%qw", "") + "];\n";
                     }
-                    else if (cSignal.DataType == ENUM_DataType.DWord || cSignal.DataType == ENUM_DataType.DInt)
+                    else if (cSignal.DataType == ENUM_DataType.DWORD || cSignal.DataType == ENUM_DataType.DINT)
                     {
                         stCode += cSignal.Address + " := TCBase_GV.gfbProcessIO.aQd[" + cSignal.Address.ToLower().Replace("%qd", "") + "];\n";
                     }
