@@ -13,8 +13,10 @@ namespace TelecontrolCore.View
         public ViewModel.CAdvancedProperties AdvancedProperties
         {
             get { return (ViewModel.CAdvancedProperties)GetValue(AdvancedPropertiesProperty); }
-            // Also handed to the view model, whose OK writes the copy back to the element.
-            set { SetValue(AdvancedPropertiesProperty, value); ((ViewModel.CWindowAdvancedProperties_ViewModel)FindResource("_cViewModel")).AdvancedProperties = value; }
+            // Also handed to the view model, whose OK writes the copy back to the element, and to
+            // the property box, which registers at once (an ElementName binding attaches only after
+            // the caller has raised ShowFrameProperties).
+            set { SetValue(AdvancedPropertiesProperty, value); ((ViewModel.CWindowAdvancedProperties_ViewModel)FindResource("_cViewModel")).AdvancedProperties = value; winAdvancedProperties_PropertyBox.ListEvent = value; }
         }
 
         public WindowAdvancedProperties()
