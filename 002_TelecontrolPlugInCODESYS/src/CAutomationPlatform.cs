@@ -92,10 +92,15 @@ namespace TelecontrolPlugIn.CODESYS
         /// <param name="sInterval">Name of the s interval.</param>
         public void Create_Task(string sTaskName, string sPOUName, string sPriority, string sInterval)
         {
-            // A task configuration object is added under the application on every call. The new
-            // task is placed under this one rather than under any existing configuration.
-            IObject iTaskConfig = _CODEYS_ComponentManager.CreateInstance<IObject>(GUID_TASKCONFIGOBJECT);
-            Guid _guidTaskConfig = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, _applicationGuid, Guid.NewGuid(), iTaskConfig, "TaskConfig", -1);
+            // The task goes under the application's task configuration; one is added only when the
+            // application has none, since a host allows one per application.
+            Guid _guidTaskConfig = SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, _applicationGuid).SubObjectGuids
+                .FirstOrDefault(x => typeof(ITaskConfigObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, x).ObjectType));
+            if (_guidTaskConfig == Guid.Empty)
+            {
+                IObject iTaskConfig = _CODEYS_ComponentManager.CreateInstance<IObject>(GUID_TASKCONFIGOBJECT);
+                _guidTaskConfig = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, _applicationGuid, Guid.NewGuid(), iTaskConfig, "TaskConfig", -1);
+            }
 
             // Replace semantics: an existing task of this name is removed first. Only the first
             // match is removed, so if a second one remains, no task is created.

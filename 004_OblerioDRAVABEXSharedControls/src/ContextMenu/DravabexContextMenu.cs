@@ -210,9 +210,8 @@ namespace Oblerio.DRAVABEX.Shared.Controls.ContextMenu
 				var topLeftV = frameworkElement.PointToScreen(new Point(0, 0));
 				var bottomRightV = frameworkElement.PointToScreen(new Point(frameworkElement.ActualWidth, frameworkElement.ActualHeight));
 
-				// Rectangle takes width and height, but here the bottom-right screen coordinates
-				// are passed; the result only picks the screen with the largest overlap.
-				var rect = new System.Drawing.Rectangle((int)topLeftV.X, (int)topLeftV.Y, (int)(bottomRightV.X), (int)(bottomRightV.Y));
+				// The screen with the largest overlap with the element is picked.
+				var rect = new System.Drawing.Rectangle((int)topLeftV.X, (int)topLeftV.Y, (int)(bottomRightV.X - topLeftV.X), (int)(bottomRightV.Y - topLeftV.Y));
 				return System.Windows.Forms.Screen.FromRectangle(rect);
 			}
 

@@ -44,7 +44,11 @@ namespace _3S.CoDeSys.TaskConfig
     }
 
     /// <summary>The container of an application's tasks.</summary>
-    public class TaskConfigObject : IObject
+    public interface ITaskConfigObject : IObject
+    {
+    }
+
+    public class TaskConfigObject : ITaskConfigObject
     {
     }
 }

@@ -34,6 +34,7 @@ namespace Telecontrol.Tests.Core
                     CurrentLangTag = "de", SelectedConnection = "device", PreselectAIType = 3,
                     Preselect60870MeasureCtl = 2, ShowOnlyVarnames = true, MappingViewIx = 1
                 };
+                written.ConnectionList.Add(new CConnectionPara("127.0.0.1", "admin", "s3cret"));
                 written.Save();
                 written.SaveLayout("<Layout><Pane Name=\"Tree\" /></Layout>");
                 written.SaveLayout("not xml");
@@ -48,6 +49,9 @@ namespace Telecontrol.Tests.Core
                 Assert.Equal(2, read.Preselect60870MeasureCtl);
                 Assert.True(read.ShowOnlyVarnames);
                 Assert.Equal(1, read.MappingViewIx);
+                CConnectionPara connection = Assert.Single(read.ConnectionList);
+                Assert.Equal(("127.0.0.1", "admin", "s3cret"), (connection.IPAddress, connection.User, connection.Password));
+                Assert.DoesNotContain("s3cret", File.ReadAllText(settings));
                 Assert.Equal("<Layout><Pane Name=\"Tree\" /></Layout>", read.ReadLayout());
             }
             finally

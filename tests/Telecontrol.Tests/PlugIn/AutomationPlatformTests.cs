@@ -43,6 +43,7 @@ namespace Telecontrol.Tests.PlugIn
             platform.Create_Task("TelecontrolTask", "TelecontrolPRG", "2", "t#20ms");
             platform.Create_POU("TelecontrolPRG", "second;");
 
+            Assert.Single(SystemInstances.ObjectMgr.FindObjects<ITaskConfigObject>(_project.Handle));
             ITaskObject task = Single<ITaskObject>("TelecontrolTask");
             Assert.Equal("t#20ms", task.Interval);
             Assert.Equal("2", task.Priority);

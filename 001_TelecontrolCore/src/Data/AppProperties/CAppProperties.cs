@@ -16,8 +16,8 @@ namespace TelecontrolCore.Data.AppProperties
     class CAppProperties : IAppProperties
     {
         #region private
-        private const string C_RSA_PUBLIC_KEY = "RSA_PUBLIC_KEY_PLACEHOLDER";
-        private const string C_RSA_PRIVATE_KEY = "RSA_PRIVATE_KEY_PLACEHOLDER";
+        private const string C_RSA_PUBLIC_KEY = "<RSAKeyValue><Modulus>59ZbK1dCEF81SxB4e0DUMwfyrjPuVNF22vMXa91eguhF3ANhZPpWcEbGradjjpoK2qkSxw/nH/v+krsHMGEPMDCWdkGiIA5/LqGWyAV4aHwENMTKiRkeIBiKgt6ye/f58qK/4xKuryi+SmIrhM7YQUDDrmrjYORg8GpBGTQ9oq8=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
+        private const string C_RSA_PRIVATE_KEY = "<RSAKeyValue><Modulus>59ZbK1dCEF81SxB4e0DUMwfyrjPuVNF22vMXa91eguhF3ANhZPpWcEbGradjjpoK2qkSxw/nH/v+krsHMGEPMDCWdkGiIA5/LqGWyAV4aHwENMTKiRkeIBiKgt6ye/f58qK/4xKuryi+SmIrhM7YQUDDrmrjYORg8GpBGTQ9oq8=</Modulus><Exponent>AQAB</Exponent><P>+ONe/pGW16a43IkTKeKh5gXjmVJLmJQPLngiK21BM8qNae/QlorCKfU6DTXf3KxmiqnkGvcFZy/3VRH5Zrc8Bw==</P><Q>7nZB4WqRfQBSsNEnznas8kfkAAP2Qt9OVbyDTx4H3aTBtUW7SpzyhiY1HJoXjmGQgOtZDd+Z/AH8qSL9lNuKGQ==</Q><DP>N2Cv5EiUnYsVGszNHMa2ay3oRFcRRvO6pQZJ5Au9ND7fVDDt4nEhXqCXuBTCqKEbd8LxZCaOZzU+/Qiwy2/9xQ==</DP><DQ>YCC18BvYqG5f5z15cYZvs399jvAJ7u08E93ZhSRTAWtwVxXUKYDZV3DBilUn19LGwOGe1bPkzC004C3l0YMqyQ==</DQ><InverseQ>g9cswxFIATQC7o8ZPGj4pCH9IjswK+rQ3uLsB8SNxMsol5YqslOznrJ8l+zEkRPBtZ/cLuK5bU3j1xCtwq3ktA==</InverseQ><D>sXV2Ic3QBuIp1ASOhKHSDCHYVBnyI8CWPvB2jB1Nu9x5pPh9c6LfyV+Tstb/MOeeyVNDyVXV77ifW8eHsDOLQD3VL+xn8yCxXeCenMVfeevDtvrdLa75Z6nNtAJ2stKfapxEp4uEq3LuDemswqSQ8o6UtyL8yp3MznESNJu1xdE=</D></RSAKeyValue>";
 
         private const string C_ENCRYPTION_KEY = "ENCRYPTION_KEY_PLACEHOLDER";
 

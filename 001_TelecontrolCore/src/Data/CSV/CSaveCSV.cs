@@ -72,7 +72,8 @@ namespace TelecontrolCore.Data.CSV
 
         private static void CreateTable_DNP3(IBaseElement itfElement, StreamWriter swStreamWriter)
         {
-            foreach (IBaseElement itfDataObject in itfElement.Subnodes)
+            // An empty group has no data object to name its table, so it is left out.
+            foreach (IBaseElement itfDataObject in itfElement.Subnodes.Where(x => x.Subnodes.Count > 0))
             {
                 // Two empty lines come before each table; import stays in state 0 until the
                 // type-name line.

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using TelecontrolCore.Data;
 using TelecontrolCore.Data.Protocol;
 using TelecontrolCore.ViewModel.TreeView;
@@ -47,6 +48,17 @@ namespace TelecontrolCore.View.UserInterface
                     case CProject.ENUM_Event.Clear:
                         cTreeView.Clear();
                         break;
+                }
+            };
+
+            // The Delete key removes the selected element, as far as CProject allows it; the tree
+            // follows through ProjectUpdated.
+            tvMain.KeyDown += (sender, e) =>
+            {
+                if (e.Key == Key.Delete && CDataManager.ProjectList.Current.SelectedElement != null)
+                {
+                    CDataManager.ProjectList.Current.Remove(CDataManager.ProjectList.Current.SelectedElement);
+                    CDataManager.IsDirty();
                 }
             };
 

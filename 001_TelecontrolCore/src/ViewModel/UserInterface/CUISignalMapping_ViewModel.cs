@@ -79,6 +79,16 @@ namespace TelecontrolCore.ViewModel.UserInterface
 		
 		private void KeyDelete(object obj)
 		{
+			CTreeListMember cSelected = MappingTree.Subnodes.FirstOrDefault(x => x.IsSelected == true);
+
+			// Only a device module is deleted; the Local module holds the project's variables.
+			if (cSelected?.Module != null && cSelected.Module.SignalType != ENUM_SignalType.Local)
+			{
+				// MODULE
+				CDataManager.MappingList.Current.MappingCatalog.Delete();
+
+				MappingTree.Subnodes.Remove(cSelected);
+			}
         }
 
         private void ItemUp(object obj)

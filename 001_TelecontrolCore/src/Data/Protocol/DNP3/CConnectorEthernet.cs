@@ -25,6 +25,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3
             Protocol = CPropertyModel.Protocol.DNP3;
             GetMyProperties();
             PropertyChanged += Event_PropertyChanged;
+            // Runs after the base class has set the bare description of the new language, and
+            // builds the numbered text from it again.
+            CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => SetText();
             SetText();
         }
 

@@ -34,6 +34,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3
             // The handler is attached before the first SetText, so later address edits keep the
             // tree text current.
             PropertyChanged += Event_PropertyChanged;
+            // Runs after the base class has set the bare description of the new language, and
+            // builds the numbered text from it again.
+            CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => SetText();
             // Builds the initial tree text once, because no change event fires during
             // construction.
             SetText();

@@ -34,6 +34,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3
             // The handler is attached before the first SetText, so later source address edits
             // update the tree text.
             PropertyChanged += Event_PropertyChanged;
+            // Runs after the base class has set the bare description of the new language, and
+            // builds the numbered text from it again.
+            CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => SetText();
             // Sets the initial text once, because construction raises no change event.
             SetText();
         }//Constructor

@@ -55,6 +55,9 @@ namespace TelecontrolCore.Data.Protocol.IEC60870
             // The handlers only react to later changes, so SetText is called once by hand at the
             // end.
             PropertyChanged += Event_PropertyChanged;
+            // Runs after the base class has set the bare description of the new language, and
+            // builds the numbered text from it again.
+            CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => this.SetText();
             ParentChanged += Event_ParentChanged;
             this.SetText();
         }

@@ -65,6 +65,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             GetMyProperties();
 
             PropertyChanged += Event_PropertyChanged;
+            // Runs after the base class has set the bare description of the new language, and
+            // builds the numbered text from it again.
+            CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => UpdateIndex(_Index);
 
             //  Es wird nur ein vorlaeufiger Wert vergeben. Das Aktualisieren des Index wird im Service-Projekt uebernommen!
             var iCountAnalogInput = CDataManager.ProjectList.Current.GetElements<IBaseElement>(GetType()).Count;
