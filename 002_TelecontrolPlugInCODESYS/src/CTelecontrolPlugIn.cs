@@ -2,6 +2,7 @@ using System;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using TelecontrolCore.Data;
+using TelecontrolCore.Data.Mapping.Read;
 using TelecontrolCore.View.UserInterface;
 
 namespace TelecontrolPlugIn.CODESYS
@@ -33,6 +34,22 @@ namespace TelecontrolPlugIn.CODESYS
             // A new CCode each time, since an instance keeps the properties it collected.
             CDataManager.IsDirtyChanged += () => new CCode().GenerateCode(ComponentManager.Singleton, guidApplication);
         }
+
+        /// <summary>
+        /// The host hands on its hardware configuration: a headStation element with the modules of
+        /// its kbusConfiguration/moduleList. They replace the modules of the current mapping (the
+        /// local variables stay), and the signal mapping follows.
+        /// </summary>
+        public void ReadHeadStation(string sXML)
+        {
+            CDataManager.MappingList.Current.ReadFromXML(sXML, CDataManager.StatusLogging);
+        }
+
+        /// <summary>
+        /// The host's module catalog hands on one module element at a time; it is added to the
+        /// current mapping after the selected module.
+        /// </summary>
+        public Action<string> AddModuleProperty { get; } = new CReadFromModuleCatalog().AddModuleProperty;
 
         /// <summary>
         /// The host calls this when it closes.
