@@ -380,11 +380,11 @@ namespace TelecontrolCore.Data.Mapping.Objects
                 if (GetPropertyValue("SignalPreprocess_AIChoice") != "0")
                 {
                     // y= (y1 - y0) / (x1 - x0) * (x − x0) + y0
-                    float yoff = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingOffset").Replace(".", ","), new CultureInfo("en"));
-                    float yfak = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingFactor").Replace(".", ","), new CultureInfo("en"));
+                    float yoff = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingOffset").Replace(",", "."), new CultureInfo("en"));
+                    float yfak = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingFactor").Replace(",", "."), new CultureInfo("en"));
 
-                    float x1 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AIScalingRaw_Min").Replace(".", ","), new CultureInfo("en"));
-                    float x0 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AIScalingRaw_Max").Replace(".", ","), new CultureInfo("en"));
+                    float x1 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AIScalingRaw_Min").Replace(",", "."), new CultureInfo("en"));
+                    float x0 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AIScalingRaw_Max").Replace(",", "."), new CultureInfo("en"));
                     float y1 = 0;
                     float y0 = 0;
 
@@ -459,11 +459,11 @@ namespace TelecontrolCore.Data.Mapping.Objects
                 if (GetPropertyValue("SignalPreprocess_AOChoice") != "0")
                 {
                     // y= (y1 - y0) / (x1 - x0) * (x − x0) + y0
-                    float yoff = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingOffset").Replace(".", ","), new CultureInfo("en"));
-                    float yfak = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingFactor").Replace(".", ","), new CultureInfo("en"));
+                    float yoff = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingOffset").Replace(",", "."), new CultureInfo("en"));
+                    float yfak = Convert.ToSingle(GetPropertyValue("SignalPreprocess_ScalingFactor").Replace(",", "."), new CultureInfo("en"));
 
-                    float x1 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AOScalingRaw_Min").Replace(".", ","), new CultureInfo("en"));
-                    float x0 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AOScalingRaw_Max").Replace(".", ","), new CultureInfo("en")); //RAW Max
+                    float x1 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AOScalingRaw_Min").Replace(",", "."), new CultureInfo("en"));
+                    float x0 = Convert.ToSingle(GetPropertyValue("SignalPreprocess_AOScalingRaw_Max").Replace(",", "."), new CultureInfo("en")); //RAW Max
                     float y1 = 0;
                     float y0 = 0;
                     y1 = GetProcessValue("SignalPreprocess_AOScalingProcess_Min");
@@ -594,19 +594,19 @@ namespace TelecontrolCore.Data.Mapping.Objects
             pProp = Properties.Find(x => x.Name == sPropertyName + "_INT" && !x.VisualBehavior.IsInvisible);
             if (pProp != null)
             {
-                return Convert.ToSingle(pProp.Value.Value.Replace(".", ","), new CultureInfo("en"));
+                return Convert.ToSingle(pProp.Value.Value.Replace(",", "."), new CultureInfo("en"));
             }
 
             pProp = Properties.Find(x => x.Name == sPropertyName + "_DINT" && !x.VisualBehavior.IsInvisible);
             if (pProp != null)
             {
-                return Convert.ToSingle(pProp.Value.Value.Replace(".", ","), new CultureInfo("en"));
+                return Convert.ToSingle(pProp.Value.Value.Replace(",", "."), new CultureInfo("en"));
             }
 
             pProp = Properties.Find(x => x.Name == sPropertyName + "_REAL" && !x.VisualBehavior.IsInvisible);
             if (pProp != null)
             {
-                return Convert.ToSingle(pProp.Value.Value.Replace(".", ","), new CultureInfo("en"));
+                return Convert.ToSingle(pProp.Value.Value.Replace(",", "."), new CultureInfo("en"));
             }
             return 1.0F;
         }
