@@ -54,7 +54,7 @@ namespace TelecontrolPlugIn.CODESYS
                     // the lowered name.
                     List<IManagedLibrary> allLibraries = managedLibraryManager.GetAllLibraries(true).ToList().FindAll(x => x.Title?.ToLowerInvariant() == sLibraryName.ToLowerInvariant());
 
-                    sMaxVersion = allLibraries.Select(s => s.Version).Max().ToString();
+                    sMaxVersion = allLibraries.Select(s => s.Version).Max()?.ToString();
 
                     var managedLibrary = allLibraries.FirstOrDefault(x => x.Version.ToString() == sMaxVersion);
 

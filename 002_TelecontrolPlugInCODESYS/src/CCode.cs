@@ -69,8 +69,10 @@ namespace TelecontrolPlugIn.CODESYS
                     COMP_CAutomationPlatform.Remove_All("prgOblerioAppRTU", "TelecontrolTask", "GVOblerioAppRTU");
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // A failed step is reported in the status list; objects made before it stay.
+                CDataManager.StatusLogging.AddStatus(TelecontrolCore.Data.Status.ENUM_MSG_TYPE.ENUM_MSG_ERROR, this, e.Message);
             }
         }
 
@@ -85,10 +87,10 @@ namespace TelecontrolPlugIn.CODESYS
             stCode += "\n";
 
             // The application name is emitted as a single-quoted ST string literal. The eState and
-            // sLicenseInfo outputs are left unbound.
+            // sLicenseInfo outputs are left unbound, and so is I_COM01 without a serial port.
             stCode +=
                 $"OblerioAppRTU.TCBase_GV.gfbTCntManager(sApplication:= '{cAutomationPlatform.GetApplicationName()}', \n" +
-                $"\t\t\t\t\t\t\t\t\tI_COM01 := {this.Get_ComPort()}, \n" +
+                (this.Get_ComPort() == "" ? "" : $"\t\t\t\t\t\t\t\t\tI_COM01 := {this.Get_ComPort()}, \n") +
                 $"\t\t\t\t\t\t\t\t\teState => , \n" +
                 $"\t\t\t\t\t\t\t\t\tsLicenseInfo => );\n\n";
 

@@ -161,6 +161,9 @@ namespace Oblerio.DRAVABEX.Shared.Controls
         private static void IsSearchSupportedChanged(DependencyObject target, DependencyPropertyChangedEventArgs eventArgs)
         {
             var searchTextControl = (SearchTextControl)target;
+            // The box stays disabled while search is unsupported, so the message cannot be edited.
+            // It is enabled before the focus request, which a disabled box would refuse.
+            searchTextControl.SearchTextControlSearchTextBox.IsEnabled = searchTextControl.IsSearchSupported;
             if (searchTextControl.IsSearchSupported)
             {
                 searchTextControl.SearchTextControlSearchTextBox.Focus();
@@ -171,9 +174,6 @@ namespace Oblerio.DRAVABEX.Shared.Controls
                 // restore that text. HasSearchText becomes true when the message is not empty.
                 searchTextControl.SearchText = searchTextControl.SearchNotSupportedText;
             }
-
-            // The box stays disabled while search is unsupported, so the message cannot be edited.
-            searchTextControl.SearchTextControlSearchTextBox.IsEnabled = searchTextControl.IsSearchSupported;
         }
 
         private static void SearchTextChanged(DependencyObject target, DependencyPropertyChangedEventArgs eventArgs)

@@ -108,6 +108,7 @@ namespace Oblerio.DRAVABEX.Shared.Controls
             if (panel != null)
             {
                 panel.SizeChanged -= OnSizeChanged;
+                _tabPanel = null;
             }
 
             SizeChanged -= OnSizeChanged;

@@ -43,10 +43,10 @@ namespace Oblerio.DRAVABEX.Shared.Controls
 
             int index;
             // In Post order a parent comes after its visible descendants. So the new children go
-            // before the parent, at its current position.
+            // before the parent and before all visible items of the later siblings.
             if (_directionFunc(parent.Parent) == TraverseDirection.Post)
             {
-                index = Collection.IndexOf(parent.Parent);
+                index = Collection.IndexOf(parent.Parent) - TraverseItemsProvider.Traverse(children.Skip(newStartingIndex + args.NewItems.Count), SelectOnlyExpandedChildren, _directionFunc).Count();
             }
             else
             {

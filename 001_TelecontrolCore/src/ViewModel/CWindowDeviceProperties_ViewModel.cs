@@ -265,7 +265,7 @@ namespace TelecontrolCore.ViewModel
                         _Error = CLanguageModel.GetText("msgIPStringError", IPAddess, "", "", "");
                     }
                     //First check the input with a regex.
-                    else if (!Regex.IsMatch(IPAddess, @"\b((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
+                    else if (!Regex.IsMatch(IPAddess, @"^((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
                     {
                         _Error = CLanguageModel.GetText("msgIPStringError", IPAddess, "", "", "");
                     }

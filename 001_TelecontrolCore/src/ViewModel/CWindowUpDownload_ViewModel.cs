@@ -101,8 +101,8 @@ namespace TelecontrolCore.ViewModel
             // fails.
             CSSHApplication tmpCSSH = new CSSHApplication(IPAddess, UserName, Password);
             AddIPToList(IPAddess, UserName);
-            // Any exception is swallowed. The cursor is still restored, and the dialog stays open
-            // so the user can retry.
+            // Any exception is shown as an error. The cursor is still restored, and the dialog
+            // stays open so the user can retry.
             try
             {
                 var tmpClient = tmpCSSH.SSHConnect();
@@ -171,8 +171,9 @@ namespace TelecontrolCore.ViewModel
                     MessageBox.Show(CLanguageModel.GetText("msgSCPNoConn"), CLanguageModel.GetText("msgError"), MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message, CLanguageModel.GetText("msgError"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
             ((Window)obj).Cursor = Cursors.Arrow;
@@ -230,7 +231,7 @@ namespace TelecontrolCore.ViewModel
                         // "*.*.*.*" is accepted as a wildcard address.
                         if (string.IsNullOrEmpty(IPAddess))
                             _Error = CLanguageModel.GetText("msgIPStringError", IPAddess);
-                        else if (!System.Text.RegularExpressions.Regex.IsMatch(IPAddess, @"\b((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
+                        else if (!System.Text.RegularExpressions.Regex.IsMatch(IPAddess, @"^((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
                             _Error = CLanguageModel.GetText("msgIPStringError", IPAddess);
                         else if (IPAddess.Count(f => f == '.') > 3)
                             _Error = CLanguageModel.GetText("msgIPStringError", IPAddess);

@@ -56,8 +56,8 @@ namespace Oblerio.DRAVABEX.Shared.ActiproStyles.Behaviors {
       }
 
       /// <summary>
-      /// Removes both handlers when the tab unloads, so a reloaded tab does not float until the
-      /// property changes again.
+      /// Removes both handlers when the tab unloads; they are attached again when the tab loads
+      /// while the property is still true.
       /// </summary>
       private static void TabControlOnUnloaded(object sender, RoutedEventArgs routedEventArgs) {
          if (!(sender is AdvancedTabItem tabItem)) {
@@ -65,6 +65,18 @@ namespace Oblerio.DRAVABEX.Shared.ActiproStyles.Behaviors {
          }
          tabItem.MouseDoubleClick -= WindowOnMouseDoubleClick;
          tabItem.Unloaded -= TabControlOnUnloaded;
+         tabItem.Loaded += TabItemOnLoaded;
+      }
+
+      private static void TabItemOnLoaded(object sender, RoutedEventArgs routedEventArgs) {
+         if (!(sender is AdvancedTabItem tabItem)) {
+            return;
+         }
+         tabItem.Loaded -= TabItemOnLoaded;
+         if (GetFloatOnDoubleClick(tabItem)) {
+            tabItem.MouseDoubleClick += WindowOnMouseDoubleClick;
+            tabItem.Unloaded += TabControlOnUnloaded;
+         }
       }
 
       private static void WindowOnMouseDoubleClick(object sender, MouseButtonEventArgs mouseButtonEventArgs) {

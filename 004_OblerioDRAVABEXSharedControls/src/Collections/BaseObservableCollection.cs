@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 
 namespace Oblerio.DRAVABEX.Shared.Controls.Collections
@@ -51,6 +52,8 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 			// An empty input changes nothing, so no notice is sent.
 			if (enumerated.Any())
 			{
+				OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+				OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
 				OnCollectionChangedMultiItem(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, enumerated, index));
 			}
 		}
@@ -81,6 +84,8 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 
 			if (enumerated.Any())
 			{
+				OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+				OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
 				OnCollectionChangedMultiItem(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, enumerated, index));
 			}
 		}
@@ -116,6 +121,7 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 				_suppressCollectionChanged = false;
 			}
 
+			OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
 			OnCollectionChangedMultiItem(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, buffer, toIndex,
 				fromIndex));
 		}
@@ -136,6 +142,8 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 
 			if (buffer.Any())
 			{
+				OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+				OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
 				OnCollectionChangedMultiItem(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, buffer, index));
 			}
 		}

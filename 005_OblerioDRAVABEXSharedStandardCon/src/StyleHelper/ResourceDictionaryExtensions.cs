@@ -8,9 +8,9 @@ namespace Oblerio.DRAVABEX.Shared.StandardControlStyles.StyleHelper
     {
         public static Uri GetBaseUri(this ResourceDictionary dictionary)
         {
-            // Reads a non-public field by reflection. Returns null when the runtime type has no
-            // such field.
-            FieldInfo baseUri = dictionary.GetType().GetField("_baseUri", BindingFlags.Instance | BindingFlags.NonPublic);
+            // Reads a non-public field of ResourceDictionary by reflection, so subclasses are
+            // covered too. Returns null when there is no such field.
+            FieldInfo baseUri = typeof(ResourceDictionary).GetField("_baseUri", BindingFlags.Instance | BindingFlags.NonPublic);
             return baseUri == null ? null : baseUri.GetValue(dictionary) as Uri;
         }
     }

@@ -64,6 +64,7 @@ namespace Telecontrol.Tests.PlugIn
         public void LibraryReferenceMovesToTheNewestVersion()
         {
             var platform = new CAutomationPlatform(ComponentManager.Singleton, _application);
+            Assert.False(platform.AddLib("NotInstalledLib"));
             ManagedLibraryManager.Install("TelecontrolLib", "1.0.0.0");
             Assert.True(platform.AddLib("telecontrollib"));
 

@@ -26,6 +26,8 @@ namespace Telecontrol.Tests.SharedControls
             var collection = new BaseObservableCollection<int>(new[] { 1, 2, 3 });
             var notices = new List<NotifyCollectionChangedEventArgs>();
             collection.CollectionChanged += (s, e) => notices.Add(e);
+            var properties = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)collection).PropertyChanged += (s, e) => properties.Add(e.PropertyName);
 
             collection.AddRange(new[] { 4, 5 });
             collection.Move(0, 4, 2);
@@ -37,6 +39,8 @@ namespace Telecontrol.Tests.SharedControls
             Assert.Equal(NotifyCollectionChangedAction.Move, notices[1].Action);
             Assert.Equal(3, notices[1].NewStartingIndex);
             Assert.Equal(1, notices[2].OldStartingIndex);
+            // Bound Count and indexer values hear of every change, also of the bulk ones.
+            Assert.Equal(new[] { "Count", "Item[]", "Item[]", "Count", "Item[]" }, properties);
         }
 
         [Fact]

@@ -95,6 +95,10 @@ namespace Telecontrol.Tests.SharedControls
 
             Call(tags, "Dispose");
             Assert.Throws<InvalidOperationException>(() => Call(tags, "HasResult"));
+            // A disposed tag set no longer listens to its texts.
+            recorder.Args = null;
+            third.Change();
+            Assert.Null(recorder.Args);
         }
     }
 }

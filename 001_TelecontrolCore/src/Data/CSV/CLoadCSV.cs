@@ -38,11 +38,12 @@ namespace TelecontrolCore.Data.CSV
             _lObjectList.AddRange(Assembly.GetExecutingAssembly().GetTypes().ToList().Where(t => t.Namespace == "TelecontrolCore.Data.Protocol.DNP3.DataObject").ToList());
             _lObjectList.AddRange(Assembly.GetExecutingAssembly().GetTypes().ToList().Where(t => t.Namespace == "TelecontrolCore.Data.Protocol.IEC60870.DataObject").ToList());
 
+            StreamReader srReader = null;
             try
             {
                 _cProject = cProject;
                 IBaseElement itfSelectedElement_Save = _cProject.SelectedElement;
-                StreamReader srReader = new StreamReader(sFileName);
+                srReader = new StreamReader(sFileName);
                 // Skips the version line written by CSaveCSV.Save without checking it.
                 srReader.ReadLine();
 
@@ -58,6 +59,7 @@ namespace TelecontrolCore.Data.CSV
             }
             catch (Exception exc)
             {
+                srReader?.Close();
                 itfStatusLogging.AddStatus(ENUM_MSG_TYPE.ENUM_MSG_ERROR, null, CLanguageModel.GetText("msgCSV_ImportError", exc.Message), "", "", "");
             }
         }

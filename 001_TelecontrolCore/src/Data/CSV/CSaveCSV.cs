@@ -25,12 +25,13 @@ namespace TelecontrolCore.Data.CSV
 
         public static void Save(string sFileName, CProject cProject, CMapping cMapping, IStatusLogging itfStatusLogging)
         {
+            StreamWriter swStreamWriter = null;
             try
             {
                 _cProject = cProject;
                 _cMapping = cMapping;
 
-                StreamWriter swStreamWriter = new StreamWriter(sFileName, false, Encoding.UTF8);
+                swStreamWriter = new StreamWriter(sFileName, false, Encoding.UTF8);
                 // The first line is always skipped on import, so its layout is not read back.
                 swStreamWriter.WriteLine("Version;1.0.0;" + cProject.SelectedElement.Name + ";" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
@@ -47,6 +48,7 @@ namespace TelecontrolCore.Data.CSV
             }
             catch (Exception ex)
             {
+                swStreamWriter?.Close();
                 itfStatusLogging.AddStatus(ENUM_MSG_TYPE.ENUM_MSG_ERROR, null, CLanguageModel.GetText("msgCSV_ExportError", ex.Message), "", "", "");
             }
         }     

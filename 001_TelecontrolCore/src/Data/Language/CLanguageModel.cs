@@ -111,16 +111,16 @@ namespace TelecontrolCore.Data.Language
                     // Placeholder one is replaced in the original text; the later placeholders
                     // then build on the result.
                     if (!string.IsNullOrEmpty(sAdd1))
-                        sResult = temp.Text.Replace("###1", sAdd1);
+                        sResult = temp.Text?.Replace("###1", sAdd1);
 
                     if (!string.IsNullOrEmpty(sAdd2))
-                        sResult = sResult.Replace("###2", sAdd2);
+                        sResult = sResult?.Replace("###2", sAdd2);
 
                     if (!string.IsNullOrEmpty(sAdd3))
-                        sResult = sResult.Replace("###3", sAdd3);
+                        sResult = sResult?.Replace("###3", sAdd3);
 
                     if (!string.IsNullOrEmpty(sAdd4))
-                        sResult = sResult.Replace("###4", sAdd4);
+                        sResult = sResult?.Replace("###4", sAdd4);
 
                     return sResult;
                 }
@@ -161,13 +161,12 @@ namespace TelecontrolCore.Data.Language
             {
                 sResult = temp.ToolTip;
 
-                // A null ToolTip from an item without a Tooltip node throws here when sAdd1 is
-                // given.
+                // An item without a Tooltip node keeps a null ToolTip, also with placeholders.
                 if (!string.IsNullOrEmpty(sAdd1))
-                    sResult = temp.ToolTip.Replace("###1", sAdd1);
+                    sResult = temp.ToolTip?.Replace("###1", sAdd1);
 
                 if (!string.IsNullOrEmpty(sAdd2))
-                    sResult = sResult.Replace("###2", sAdd2);
+                    sResult = sResult?.Replace("###2", sAdd2);
 
                 return sResult;
             }
@@ -184,9 +183,9 @@ namespace TelecontrolCore.Data.Language
         /// <returns>returns true if the key eqists</returns>
         public static bool ElementExist(string sElementName)
         {
-            // This test ignores the language, so a key found only in another language passes it,
-            // and GetText then shows a message and returns an empty string.
-            return _cLanguageItems.Exists(x => x.Key == sElementName);
+            // Only the current language counts, as in GetText, so a key found only in another
+            // language leaves the control's text as it is.
+            return _cLanguageItems.Exists(x => x.LanguageTag.ToLower() == CDataManager.AppProperties.CurrentLangTag.ToLower() && x.Key == sElementName);
         }
 
         /// <summary>

@@ -187,7 +187,8 @@ namespace TelecontrolCore.Data.Mapping
                 if (xmlNode.Name.ToLower() == "subElementList".ToLower())
                 {
                      Read_SubElementList(xmlNode, itfParent);
-                     bSubElement= xmlNode.ChildNodes.Count >0;
+                     // Only elements count; whitespace between them does not.
+                     bSubElement= xmlNode.SelectNodes("*").Count >0;
                 }
             }
             if(!bSubElement)

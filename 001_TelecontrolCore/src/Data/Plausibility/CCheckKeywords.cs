@@ -11,10 +11,6 @@ namespace TelecontrolCore.Data.Plausibility
         /// <summary>Check for allowed characters and returns the result of this checking</summary>
         public static string Check_VarName(string sValue)
         {
-            // The keyword check runs on the raw input before stripping, so "END-IF" becomes
-            // "ENDIF", which is not in the list and gets no prefix.
-            sValue = Check_CODESYSKeyWords(sValue);
-
             /// remove special chars
             string sFinalValue = string.Empty;
             int iCharNr = 0;
@@ -32,6 +28,10 @@ namespace TelecontrolCore.Data.Plausibility
                 else if (iCharNr >= 97 && iCharNr <= 122) // a-z
                     sFinalValue += cchar;
             }
+
+            // The keyword check runs on the stripped name, so "AND " becomes "_AND", and "END-IF"
+            // becomes "ENDIF", which is not in the list and gets no prefix.
+            sFinalValue = Check_CODESYSKeyWords(sFinalValue);
 
             /// could start with a number
             if (!string.IsNullOrEmpty(sFinalValue) &&

@@ -77,14 +77,14 @@ namespace TelecontrolCore.Data.Plausibility
         }
 
         /// <summary>
-        /// Rebuilds the project's T elements grouped by type 1, 2, 3, keeping the old relative
+        /// Rebuilds the project's T elements grouped by type 0, 1, 2, 3, keeping the old relative
         /// order within each group. Elements whose type string matches none of these are removed
         /// and not added back.
         /// </summary>
         private static void Order<T>(string sVarTypeName, CProject cProject)
             where T : IBaseElement
         {
-            int[] iIndexList = new int[] { 1, 2, 3 };
+            int[] iIndexList = new int[] { 0, 1, 2, 3 };
 
             var lAnalog = cProject.GetElements<T>(typeof(T));
             if (lAnalog.Count > 0)

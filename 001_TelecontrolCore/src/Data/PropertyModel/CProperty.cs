@@ -33,9 +33,11 @@ namespace TelecontrolCore.Data.PropertyModel
 
         public CProperty()
         {
-            // Value changes of the initial CPropValue are forwarded as PropertyChanged; replacing
-            // Value through its setter loses this subscription unless it is added again.
+            // Value changes of the initial CPropValue are forwarded as PropertyChanged, and changes
+            // of the initial behaviour as BehaviorChanged; replacing either through its setter
+            // loses the subscription unless it is added again.
             this.Value.ValueChanged += this.Event_ValueChanged;
+            this.VisualBehavior.BehaviorChanged += this.VisualBehavior_BehaviorChanged;
         }
 
 

@@ -202,7 +202,8 @@ namespace TelecontrolCore.Data.PropertyModel
             try
             {
                 var doc = new XmlDocument();
-                doc.Load(configXmlStream);
+                using (configXmlStream)
+                    doc.Load(configXmlStream);
                 // Only a root element named "TelecontrolCore" is read. Elements it does not
                 // recognize are ignored.
                 foreach (XmlNode tn0 in doc.ChildNodes)
@@ -374,9 +375,11 @@ namespace TelecontrolCore.Data.PropertyModel
                         }
                         else if (tnNode2.Name == "Property")
                         {
-                            // GetProperty can return null when a template is not found, and that
-                            // null is added here as it is.
-                            cObject.Properties.Add(GetProperty(tnNode2, cObject.Class, eProto));
+                            // GetProperty returns null when a template is not found; that
+                            // property is left out.
+                            var cProp = GetProperty(tnNode2, cObject.Class, eProto);
+                            if (cProp != null)
+                                cObject.Properties.Add(cProp);
                         }
                         else if (tnNode2.Name == "Window")
                         {
@@ -401,7 +404,10 @@ namespace TelecontrolCore.Data.PropertyModel
                                         // Properties inside a Window are tagged with that window
                                         // name. Properties placed directly under Object keep the
                                         // Window value they already had, for example one copied
-                                        // from a template.
+                                        // from a template. A property whose template is not found
+                                        // is left out.
+                                        if (cProp == null)
+                                            continue;
                                         cProp.Window = sWidnow;
 
                                         cObject.Properties.Add(cProp);
@@ -651,8 +657,7 @@ namespace TelecontrolCore.Data.PropertyModel
                             if (cPropTemplate == null)
                             {
                                 // A Template attribute that resolves to nothing makes the whole
-                                // property null. Callers add this null to the object's Properties
-                                // list as it is.
+                                // property null, and callers leave it out.
                                 return null; 
                             }
 
@@ -779,8 +784,8 @@ namespace TelecontrolCore.Data.PropertyModel
             var tReturn = _lPropertyTemplates.Find(x => x.OwnerClass.ToLower() == tType.Name.ToLower() && x.Protocol == eProto && x.TemplateName.ToLower() == sPropName.ToLower());
             if (tReturn == null)
             {
-                // This fallback compares Name, not TemplateName, unlike the other lookups.
-                tReturn = _lPropertyTemplates.Find(x => x.Name.ToLower() == sPropName.ToLower() && x.Protocol == eProto );
+                // The fallback finds any template with that name in the same protocol.
+                tReturn = _lPropertyTemplates.Find(x => x.TemplateName.ToLower() == sPropName.ToLower() && x.Protocol == eProto );
             }
 
             return tReturn;

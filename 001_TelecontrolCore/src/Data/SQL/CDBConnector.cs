@@ -166,14 +166,13 @@ namespace TelecontrolCore.Data.SQL
 
                     List<CSQLBootproject> lBDPrjects = result.ToList();
 
-                    // Version strings are compared as text, not as numbers. For example, "9" ranks
-                    // above "10", and "1.10" ranks below "1.9".
-                    string sMaxVersion = lBDPrjects.Max(x => x.Version);
+                    // Versions are compared as numbers, so "1.10" ranks above "1.9"; a version that
+                    // is no number ranks lowest. When a firmware is given, the newest version of
+                    // that firmware is taken.
+                    string sMaxVersion = lBDPrjects.Where(x => string.IsNullOrEmpty(sFirmware) || x.Firmware == sFirmware)
+                                                   .OrderBy(x => Version.TryParse(x.Version, out Version xVersion) ? xVersion : new Version()).LastOrDefault()?.Version;
 
-                    // When a firmware is given, the row must have the highest version overall and
-                    // also that firmware. If the newest version has only other firmwares, Find
-                    // returns null even though an older match exists. With no rows, Max returns
-                    // null and Find returns null as well.
+                    // With no matching rows, sMaxVersion is null and Find returns null as well.
                     if (!string.IsNullOrEmpty(sFirmware))
                         cDBEntry = lBDPrjects.Find(x => x.Version == sMaxVersion && x.Firmware == sFirmware);
                     else

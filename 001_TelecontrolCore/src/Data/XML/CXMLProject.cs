@@ -159,7 +159,7 @@ namespace TelecontrolCore.Data.XML
           {
             xmlWriter.WriteStartElement("ClassProperty");
             xmlWriter.WriteAttributeString("Name", prop.Name);
-            xmlWriter.WriteAttributeString("Val", prop.GetValue(itfMappingElement, null).ToString());
+            xmlWriter.WriteAttributeString("Val", Convert.ToString(prop.GetValue(itfMappingElement, null), System.Globalization.CultureInfo.InvariantCulture));
             xmlWriter.WriteEndElement();
           }
         }
@@ -575,8 +575,8 @@ namespace TelecontrolCore.Data.XML
       if (!(value is IConvertible))
         return value;
 
-      // Parsing follows the current culture, as does the ToString used when saving.
-      return Convert.ChangeType(value, type); 
+      // Parsing does not depend on the culture, as the text written when saving does not.
+      return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture); 
     }
 
     /// <summary>

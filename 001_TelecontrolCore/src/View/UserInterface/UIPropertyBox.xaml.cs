@@ -133,7 +133,7 @@ namespace TelecontrolCore.View.UserInterface
                             value = Convert.ChangeType(cProp.Value, pProp.PropertyType);                                                       
                         }
 
-                        if (value != null)
+                        if (value != null || Nullable.GetUnderlyingType(pProp.PropertyType) != null)
                         {
                             pProp.SetValue(cNewControl, value, null);     
                         } 
@@ -232,7 +232,9 @@ namespace TelecontrolCore.View.UserInterface
         private object ConvertNullable(object sValue, Type nullableType)
         {
             // Builds a Nullable<T> from the string through Convert.ChangeType on T; for example
-            // "3" with int? gives 3. An empty or null string is not mapped to null here.
+            // "3" with int? gives 3. An empty or null string gives null.
+            if (string.IsNullOrEmpty(sValue as string))
+                return null;
             return Activator.CreateInstance(typeof(Nullable<>).MakeGenericType(nullableType.GetGenericArguments()), Convert.ChangeType(sValue, nullableType.GetGenericArguments()[0]));
         }
 

@@ -135,9 +135,10 @@ namespace TelecontrolCore.ViewModel.Controls
 
                     _sCurrentText = _TargetAutoCompleteBox.Text;
                 }
-            }
 
-            _xLostFocusActive = false;
+                // Only the call that set the flag clears it, so a nested call cannot.
+                _xLostFocusActive = false;
+            }
         }
         private void ReferencedSignal_Delete()
         {
@@ -255,7 +256,7 @@ namespace TelecontrolCore.ViewModel.Controls
                     else
                     {
                         MessageBox.Show(CAutomationPlatform.GetVariable_ErrorText(nErrorCode), CLanguageModel.GetText("msgError"), MessageBoxButton.OK, MessageBoxImage.Hand);
-                        Clipboard.SetText(_TargetAutoCompleteBox.Text);
+                        Clipboard.SetText(sInputValue);
                         _TargetAutoCompleteBox.Text = _sCurrentText;
                     }
                 }

@@ -103,7 +103,7 @@ namespace TelecontrolCore.ViewModel.Controls
             // A stored value that was filtered out above is put back at index 1, just after the
             // blank entry, so the current selection still shows.
             CSignal cRefSignal = CDataManager.MappingList.Current.GetSignals().Find(delegate (CSignal x) { return x.ID == guidID; });
-            if (cRefSignal != null && !lstCombo.Exists(x => x.Tag == cRefSignal))
+            if (cRefSignal != null && !lstCombo.Exists(x => x.Value == cRefSignal.ID.ToString()))
             {
                 lstCombo.Insert(1, new CComboxItem() { Value = cRefSignal.ID.ToString(), Tag = cRefSignal, Text = cRefSignal.ToString() });
             }
@@ -113,7 +113,7 @@ namespace TelecontrolCore.ViewModel.Controls
                 cRefSignal = CDataManager.MappingList.Current.GetSignals().Find(x => x.PreProcessID == guidID);
                 // Only checked when the value is not a plain signal ID; a preprocess entry gets
                 // the same text format as in the loop, built from Name.
-                if (cRefSignal != null && !lstCombo.Exists(x => x.Tag == cRefSignal))
+                if (cRefSignal != null && !lstCombo.Exists(x => x.Value == cRefSignal.PreProcessID.ToString()))
                 {
                     sPreProcessVar = string.IsNullOrEmpty(cRefSignal.PreProcessVariable) ? cRefSignal.Name : cRefSignal.Name + " {" + cRefSignal.PreProcessVariable + "}";
                     lstCombo.Insert(1, new CComboxItem() { Value = cRefSignal.PreProcessID.ToString(), Tag = cRefSignal, Text = sPreProcessVar });

@@ -214,9 +214,10 @@ namespace TelecontrolCore.ViewModel.TreeView
 			set
 			{
 				_IsSelected = value;
-				// Selected is raised on every assignment, also when the value does not change and
-				// when it becomes false.
-				Selected?.Invoke(this);
+				// Selected is raised on every assignment to true, also when the value does not
+				// change, but not when it becomes false.
+				if (value)
+					Selected?.Invoke(this);
 
 				PropChanged("IsSelected");
 			}

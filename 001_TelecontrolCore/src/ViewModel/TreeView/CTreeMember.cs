@@ -97,8 +97,10 @@ namespace TelecontrolCore.ViewModel.TreeView
 				_IsSelected = value;
 				PropChanged("IsSelected");
 
-				// Unlike CTreeListMember, PropChanged is raised before Selected here.
-				Selected?.Invoke(this);
+				// Unlike CTreeListMember, PropChanged is raised before Selected here. Selected is
+				// raised only for the member that becomes selected, not for the one left.
+				if (value)
+					Selected?.Invoke(this);
 			}
 		}
 

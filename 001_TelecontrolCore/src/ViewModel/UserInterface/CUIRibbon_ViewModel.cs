@@ -375,11 +375,9 @@ namespace TelecontrolCore.ViewModel.UserInterface
             {
                 // The whole generated stream is copied to the file; FileMode.Create overwrites an
                 // existing file.
-                Stream stream = CCodesysCodeProject.GetCodesysCodeStream(CDataManager.ProjectList.Current, CDataManager.MappingList.Current, CDataManager.StatusLogging);
-
-                FileStream outputFileStream = new FileStream(SaveFileDialog.FileName, FileMode.Create);
-                stream.CopyTo(outputFileStream);
-                outputFileStream.Dispose();
+                using (Stream stream = CCodesysCodeProject.GetCodesysCodeStream(CDataManager.ProjectList.Current, CDataManager.MappingList.Current, CDataManager.StatusLogging))
+                using (FileStream outputFileStream = new FileStream(SaveFileDialog.FileName, FileMode.Create))
+                    stream.CopyTo(outputFileStream);
             }
         }
         private void Database(object obj)
@@ -705,18 +703,19 @@ namespace TelecontrolCore.ViewModel.UserInterface
         /// <summary>
         /// Matching on the type name means a renamed class silently stops receiving its preselected
         /// type.
+        /// Without a preselection, the element keeps its default type.
         /// </summary>
         private void ChangePreselectPropertyValue_DNP3(IBaseElement itfElement)
         {
-            if (itfElement.GetType().Name == "CAnalogInput")
+            if (itfElement.GetType().Name == "CAnalogInput" && PreselectAIType != null)
             {
                 itfElement.SetProperty("AnalogInput_AIType", PreselectAIType.ID.ToString());
             }
-            else if (itfElement.GetType().Name == "CAnalogOutput")
+            else if (itfElement.GetType().Name == "CAnalogOutput" && PreselectAOType != null)
             {
                 itfElement.SetProperty("AnalogOutput_AOType", PreselectAOType.ID.ToString());
             }
-            else if (itfElement.GetType().Name == "CCounter")
+            else if (itfElement.GetType().Name == "CCounter" && PreselectCntType != null)
             {
                 itfElement.SetProperty("Counter_CntType", PreselectCntType.ID.ToString());
             }

@@ -277,6 +277,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
 					CTreeListMember memberChild = new CTreeListMember
 					{
 						VariableVisibility = Visibility.Visible,
+						SignalTypeChoiceVisibility = Visibility.Visible,
 						Signal = (CSignal)signal
 					};
 

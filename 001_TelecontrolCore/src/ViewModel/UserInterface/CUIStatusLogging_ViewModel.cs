@@ -77,11 +77,15 @@ namespace TelecontrolCore.ViewModel.UserInterface
 			try
 			{
 				// The running number is the count before insertion plus one, so the first message
-				// gets 1; after ClearAll numbering restarts at 1.
-				CStatus statuslog = new CStatus(StatusLoggingList.Count + 1, DateTime.Now.ToString("HH:mm:ss"), oSource, sImageFile, null, sMessage);
+				// gets 1; after ClearAll numbering restarts at 1. The list is changed under the lock
+				// that the view shares, since messages come from worker threads too.
+				lock (_syncLock)
+				{
+					CStatus statuslog = new CStatus(StatusLoggingList.Count + 1, DateTime.Now.ToString("HH:mm:ss"), oSource, sImageFile, null, sMessage);
 
-				//write logging data to grid
-				StatusLoggingList.Insert(0, statuslog);
+					//write logging data to grid
+					StatusLoggingList.Insert(0, statuslog);
+				}
 			}
 			catch (Exception)
 			{
@@ -95,7 +99,8 @@ namespace TelecontrolCore.ViewModel.UserInterface
 		public void ClearAll(object obj)
 		{
 			//data inside the grid
-			StatusLoggingList.Clear();
+			lock (_syncLock)
+				StatusLoggingList.Clear();
 		}
 		#endregion
 	}

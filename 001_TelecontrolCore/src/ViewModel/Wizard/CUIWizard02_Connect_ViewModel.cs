@@ -192,10 +192,9 @@ namespace TelecontrolCore.ViewModel.Wizard
                     else
                     {
                         // Accepts a dotted IPv4 address with each octet 0 to 255, or the literal
-                        // wildcard "*.*.*.*". The pattern is not anchored at the start, so the dot
-                        // count below rejects longer strings such as "1.2.3.4.5" that match only
-                        // at their end.
-                        if (!Regex.IsMatch(IPAddess, @"\b((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
+                        // wildcard "*.*.*.*". The pattern is anchored at both ends; the dot count
+                        // below also rejects longer strings such as "1.2.3.4.5".
+                        if (!Regex.IsMatch(IPAddess, @"^((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.){3}(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$\b") && IPAddess != "*.*.*.*")
                         {
 
                             _Error = Data.Language.CLanguageModel.GetText("msgIPStringError", IPAddess);

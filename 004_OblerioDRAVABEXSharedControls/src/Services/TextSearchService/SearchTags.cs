@@ -117,13 +117,22 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Services.TextSearchService
 		}
 
 		/// <summary>
-		/// Only sets the flag. Every public member then throws InvalidOperationException.
+		/// Detaches the text-changed handlers and sets the flag. Every public member then throws
+		/// InvalidOperationException.
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
 			if (_disposed)
 			{
 				return;
+			}
+
+			if (disposing)
+			{
+				foreach (var searchableText in _tagsWithSearchableTexts.SelectMany(c => c.SearchableTexts))
+				{
+					searchableText.OnTextChanged -= SearchableTextOnTextChanged;
+				}
 			}
 
 			_disposed = true;

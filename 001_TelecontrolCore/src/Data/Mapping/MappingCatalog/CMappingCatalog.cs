@@ -137,8 +137,8 @@ namespace TelecontrolCore.Data.Mapping.MappingCatalog
                 // search index form cModule
                 int index = lCModules.FindIndex(x => x.Item2 == _CurrentModule);
 
-                // impossible to shift down the bottom entry
-                if (index < lCModules.Count - 1)
+                // impossible to shift down the bottom entry, or a module no longer in the catalog
+                if (index >= 0 && index < lCModules.Count - 1)
                 {
                     // remove the selection module
                     this._SignalEntries.RemoveAt(lCModules.Find(x => x.Item2 == _CurrentModule).Item1);

@@ -531,7 +531,7 @@ namespace TelecontrolCore.Data.Mapping.Objects
             {
                 return DataType == ENUM_DataType.INT || DataType == ENUM_DataType.WORD;
             }
-            else if (sType.ToLower() == "byte")
+            else if (sType.ToLower() == "byte" || sType.ToLower() == "sint")
             {
                 return DataType == ENUM_DataType.BYTE || DataType == ENUM_DataType.SINT;
             }
@@ -556,7 +556,7 @@ namespace TelecontrolCore.Data.Mapping.Objects
             {
                 return DataTypePreProcess == ENUM_DataType.INT || DataTypePreProcess == ENUM_DataType.WORD;
             }
-            else if (sType.ToLower() == "byte")
+            else if (sType.ToLower() == "byte" || sType.ToLower() == "sint")
             {
                 return DataTypePreProcess == ENUM_DataType.BYTE || DataTypePreProcess == ENUM_DataType.SINT;
             }

@@ -67,7 +67,8 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
                 Min = this.Min,
                 Max = this.Max,
                 Save = this.Save,
-                IsVariable = this.IsVariable
+                IsVariable = this.IsVariable,
+                IsEditable = this.IsEditable
             };
 
             return oPropValue;
@@ -144,8 +145,7 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
                 case "DINT":
                 case "DWORD":
                 case "WORD":
-                    // All integer types are parsed as Int32, so limits above Int32.MaxValue, such
-                    // as a full DWORD or UDINT range, make Check_Numeric throw.
+                    // All integer types are parsed as Int64, so the full DWORD or UDINT range fits.
                     return this.Check_Numeric(sValue);
                 case "REAL":
                     return this.Check_Double(sValue);
@@ -253,14 +253,14 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
         {
             string sError = string.Empty;
 
-            bool bMin = Int32.TryParse(this.Min, out int min);
-            bool bMax = Int32.TryParse(this.Max, out int max);
+            bool bMin = Int64.TryParse(this.Min, out long min);
+            bool bMax = Int64.TryParse(this.Max, out long max);
 
             // Unparsable limits are a configuration fault and throw instead of returning a
             // message, so callers must handle the exception.
             if (bMin && bMax)
             {
-                bool bValue = Int32.TryParse(sValue, out int value);
+                bool bValue = Int64.TryParse(sValue, out long value);
                 if (bValue)
                 {
                     if (value < min || value > max)

@@ -103,7 +103,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             _Index = iIndex;
 
             // D3 pads to at least three digits and never truncates, so 1500 stays "1500".
-            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] AI";
+            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] AO";
 
             Text = "[" + (StartIndex + iIndex).ToString("D3") + "] " + Description;
             Text += string.IsNullOrEmpty(description) ? "" : " {" + description + "}";

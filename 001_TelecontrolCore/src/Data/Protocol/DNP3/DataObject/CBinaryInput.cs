@@ -102,7 +102,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             _Index = iIndex;
 
             // D3 gives at least three digits: 9 becomes "009".
-            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] AI";
+            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] BI";
 
             Text = "[" + (StartIndex + iIndex).ToString("D3") + "] " + Description;
             Text += string.IsNullOrEmpty(description) ? "" : " {" + description + "}";

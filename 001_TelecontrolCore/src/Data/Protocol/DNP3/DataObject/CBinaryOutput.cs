@@ -103,7 +103,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             _Index = iIndex;
 
             // D3 pads to at least three digits and does not cut longer numbers.
-            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] AI";
+            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] BO";
 
             Text = "[" + (StartIndex + iIndex).ToString("D3") + "] " + Description;
             Text += string.IsNullOrEmpty(description) ? "" : " {" + description + "}";

@@ -23,7 +23,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
         }
 
         /// <summary>
-        /// Parent lookup order: the own parent by IDParent, else the first CGrpAnalogInput in the
+        /// Parent lookup order: the own parent by IDParent, else the first CGrpDoubleBinInput in the
         /// project, else 0. It is recomputed on every read.
         /// </summary>
         public int StartIndex
@@ -35,7 +35,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
 
                 if (parent == null)
                 {
-                    parent = CDataManager.ProjectList.Current.FirstOrDefault(x => x is CGrpAnalogInput);
+                    parent = CDataManager.ProjectList.Current.FirstOrDefault(x => x is CGrpDoubleBinInput);
                 }
 
                 if (parent != null)
@@ -101,7 +101,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             _Index = iIndex;
 
             // D3 pads to at least three digits: 5 becomes "005", and 1000 stays "1000".
-            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] AI";
+            Name = "[" + (StartIndex + iIndex).ToString("D3") + "] DBI";
 
             Text = "[" + (StartIndex + iIndex).ToString("D3") + "] " + Description;
             Text += string.IsNullOrEmpty(description) ? "" : " {" + description + "}";

@@ -334,11 +334,10 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
             {
                 CPropertyModel.CEnum cEnum = CPropertyModel.GetEnum(sEnum, CPropertyModel.Protocol.DNP3);
 
-                // The entry name is lower-cased but sValue is compared as read, so only profile
-                // values already in lower case can match.
-                if (cEnum.Entries.Exists(x => x.DevProfileName.ToLower() == sValue))
+                // Entry name and profile value are compared without regard to case.
+                if (cEnum.Entries.Exists(x => x.DevProfileName.ToLower() == sValue.ToLower()))
                 {
-                    itfTarget.SetProperty(sPropertyName, cEnum.Entries.Find(x => x.DevProfileName.ToLower() == sValue).ID.ToString());
+                    itfTarget.SetProperty(sPropertyName, cEnum.Entries.Find(x => x.DevProfileName.ToLower() == sValue.ToLower()).ID.ToString());
                 }
                 else
                 {

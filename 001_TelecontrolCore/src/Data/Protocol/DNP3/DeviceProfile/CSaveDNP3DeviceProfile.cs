@@ -124,7 +124,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
             else
             {
                 EditNode_Name(new string[] { "outstationConfig", "timeSyncRequired", "currentValue" }, "periodically");
-                EditNode_Text(new string[] { "outstationConfig", "timeSyncRequired", "currentValue", "periodically" }, tsSyncPeriodically.TotalSeconds.ToString());
+                EditNode_Text(new string[] { "outstationConfig", "timeSyncRequired", "currentValue", "periodically" }, tsSyncPeriodically.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
 
             EditNode_Text(new string[] { "outstationConfig", "eventBufferOrganization", "currentValue", "singleBufferValue" }, _itfDNP3Server.GetPropertyValueByName<string>("EventBufferSize"));
@@ -204,7 +204,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
                 //Unsolicited Trigger
                 TimeSpan timeSpanHoldTime = CoDeSysTime_To_TimeSpan(itfEthernet.GetPropertyValueByName<string>("Unsolicited_HoldTime"));
                 // The hold time is written in seconds, e.g. "T#2s500ms" gives 2.5.
-                EditNode_Text(new string[] { "unsolicitedResponseTriggerConditions", "holdTimeAfterAnyEvent", "currentValue", "value" }, timeSpanHoldTime.TotalSeconds.ToString());
+                EditNode_Text(new string[] { "unsolicitedResponseTriggerConditions", "holdTimeAfterAnyEvent", "currentValue", "value" }, timeSpanHoldTime.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
