@@ -83,8 +83,9 @@ namespace TelecontrolCore.View.UserInterface
         {   
             if (cMainProp.ControlType != null)
             { 
-                // The handler is attached once per CreateControl call and is not removed when the
-                // panel is cleared, so showing the same CProperty again adds another subscription.
+                // The handler of an earlier showing is removed first, so showing the same CProperty
+                // again keeps one subscription.
+                cMainProp.BehaviorChanged -= new Action<CProperty>(Event_PropertyBehaviorChanged);
                 cMainProp.BehaviorChanged += new Action<CProperty>(Event_PropertyBehaviorChanged);               
                 
                 // ControlType must have a public parameterless constructor and derive from
