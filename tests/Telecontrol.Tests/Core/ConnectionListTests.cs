@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Telecontrol.Tests.Core
 {
+    // The settings and CDataManager are shared, so these classes run one after another.
+    [Collection("Settings")]
     public class ConnectionListTests
     {
         [Fact]

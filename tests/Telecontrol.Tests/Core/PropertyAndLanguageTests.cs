@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Telecontrol.Tests.Core
 {
+    [Collection("Settings")]
     public class PropertyAndLanguageTests
     {
         [Fact]
