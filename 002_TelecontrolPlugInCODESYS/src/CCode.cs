@@ -86,11 +86,12 @@ namespace TelecontrolPlugIn.CODESYS
 
             stCode += "\n";
 
+            string sComPort = this.Get_ComPort();
             // The application name is emitted as a single-quoted ST string literal. The eState and
             // sLicenseInfo outputs are left unbound, and so is I_COM01 without a serial port.
             stCode +=
                 $"OblerioAppRTU.TCBase_GV.gfbTCntManager(sApplication:= '{cAutomationPlatform.GetApplicationName()}', \n" +
-                (this.Get_ComPort() == "" ? "" : $"\t\t\t\t\t\t\t\t\tI_COM01 := {this.Get_ComPort()}, \n") +
+                (sComPort == "" ? "" : $"\t\t\t\t\t\t\t\t\tI_COM01 := {sComPort}, \n") +
                 $"\t\t\t\t\t\t\t\t\teState => , \n" +
                 $"\t\t\t\t\t\t\t\t\tsLicenseInfo => );\n\n";
 
