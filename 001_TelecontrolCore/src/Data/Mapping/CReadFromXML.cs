@@ -16,7 +16,7 @@ namespace TelecontrolCore.Data.Mapping
     internal class CReadFromXML
     {
         private CMapping _cMappingList = new CMapping();
-        private List<TelecontrolCore.Data.Mapping.Objects.CSignal> _ObsoleteSignalList;
+        private List<TelecontrolCore.Data.Mapping.Objects.CSignal> _ObsoleteSignalList = new List<TelecontrolCore.Data.Mapping.Objects.CSignal>();
         private int _iSlot = 1;
         
         public bool Read(string sXMLStream, TelecontrolCore.Data.Status.IStatusLogging itfStatus, CMapping cMappingList)
