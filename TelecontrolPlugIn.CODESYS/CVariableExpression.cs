@@ -91,7 +91,7 @@ namespace TelecontrolPlugIn.CODESYS
                     return 0;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // error handling
                 // UnknownVariableType
