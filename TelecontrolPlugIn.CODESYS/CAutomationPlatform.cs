@@ -48,7 +48,7 @@ namespace TelecontrolPlugIn.CODESYS
 
                 if (managedLibraryManager != null)
                 {
-                    var libName = GetLibrary(sLibraryName);
+                    var referencedLibrary = GetLibrary(sLibraryName);
 
                     // Null titles drop out through the null-conditional, since null never equals
                     // the lowered name.
@@ -64,13 +64,13 @@ namespace TelecontrolPlugIn.CODESYS
 
                         // The project already references the newest version, so nothing is
                         // unloaded or reloaded.
-                        if (libName != null && libName.Name == managedLibrary.DisplayName)
+                        if (referencedLibrary != null && referencedLibrary.Name == managedLibrary.DisplayName)
                             return true;
 
                         // Unloads the old reference before loading, so the application never holds
                         // two versions at once.
-                        if (libName != null)
-                            RemoveLibrary(libName.Name);
+                        if (referencedLibrary != null)
+                            RemoveLibrary(referencedLibrary.Name);
 
                         if (libraryLoader != null)
                             libraryLoader.LoadSystemLibrary(managedLibrary.DisplayName, this._iProjectHandle, this._applicationGuid);
@@ -177,10 +177,10 @@ namespace TelecontrolPlugIn.CODESYS
         public string GetApplicationName()
         {
             // Returns an empty string when the application stub cannot be resolved.
-            var applicationName = SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, _applicationGuid);
+            var applicationStub = SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, _applicationGuid);
 
-            if (applicationName != null)
-                return applicationName.Name;
+            if (applicationStub != null)
+                return applicationStub.Name;
 
             return String.Empty;
         }
