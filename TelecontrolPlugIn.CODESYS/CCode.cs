@@ -80,7 +80,6 @@ namespace TelecontrolPlugIn.CODESYS
         {
             string stCode = string.Empty;
 
-            List<CSignal> llist_Localvariables = CDataManager.MappingList.Current.GetLocals();
             //exrens variablen inputs
             stCode += CreateCodeFor_Inputs();
 
