@@ -119,7 +119,7 @@ namespace TelecontrolCore.ViewModel.TreeView
         {
             // Removing a root node does not move the selection.
             if (itfParent == null)
-                UITree.Remove(itfEle.TreeViewMember as CTreeMember);
+                UITree.Remove(itfEle.TreeViewMember);
             else
             {
                 // After removal the sibling now at the same index is selected, or the new last one
