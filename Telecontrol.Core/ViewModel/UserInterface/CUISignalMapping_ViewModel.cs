@@ -134,38 +134,38 @@ namespace TelecontrolCore.ViewModel.UserInterface
 		{
 			// Each filter handler expects the ToggleButton as command parameter; any other
 			// parameter gives null and the next line throws.
-			ToggleButton a = obj as ToggleButton;
+			ToggleButton tbtnFilter = obj as ToggleButton;
 			// IsChecked may be null for a three-state button, and CreateMappingTree treats null as
 			// checked.
-			IsChecked_Filter_BI = a.IsChecked;
+			IsChecked_Filter_BI = tbtnFilter.IsChecked;
 
 			CreateMappingTree(CDataManager.MappingList.Current);
 		}
 		private void Filter_BO(object obj)
 		{
-			ToggleButton a = obj as ToggleButton;
-			IsChecked_Filter_BO = a.IsChecked;
+			ToggleButton tbtnFilter = obj as ToggleButton;
+			IsChecked_Filter_BO = tbtnFilter.IsChecked;
 
 			CreateMappingTree(CDataManager.MappingList.Current);
 		}
 		private void Filter_AI(object obj)
 		{
-			ToggleButton a = obj as ToggleButton;
-			IsChecked_Filter_AI = a.IsChecked;
+			ToggleButton tbtnFilter = obj as ToggleButton;
+			IsChecked_Filter_AI = tbtnFilter.IsChecked;
 
 			CreateMappingTree(CDataManager.MappingList.Current);
 		}
 		private void Filter_AO(object obj)
 		{
-			ToggleButton a = obj as ToggleButton;
-			IsChecked_Filter_AO = a.IsChecked;
+			ToggleButton tbtnFilter = obj as ToggleButton;
+			IsChecked_Filter_AO = tbtnFilter.IsChecked;
 
 			CreateMappingTree(CDataManager.MappingList.Current);
 		}
 		private void Filter_Local(object obj)
 		{
-			ToggleButton a = obj as ToggleButton;
-			IsChecked_Filter_Local = a.IsChecked;
+			ToggleButton tbtnFilter = obj as ToggleButton;
+			IsChecked_Filter_Local = tbtnFilter.IsChecked;
 
 			CreateMappingTree(CDataManager.MappingList.Current);
 		}
