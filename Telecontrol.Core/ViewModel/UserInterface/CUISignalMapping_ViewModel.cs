@@ -182,7 +182,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
 		{
 			// The rebuild is posted back to the UI dispatcher because ListUpdate may be raised off
 			// the UI thread; Invoke blocks the worker task until the tree is rebuilt.
-			Task _FileReadTask = Task.Factory.StartNew(() =>
+			Task.Factory.StartNew(() =>
 			{
 				//work in the UI
 				System.Windows.Application.Current.Dispatcher.Invoke(() =>
