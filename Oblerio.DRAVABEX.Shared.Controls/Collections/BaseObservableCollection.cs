@@ -230,15 +230,15 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 		/// </summary>
 		private void OnCollectionChangedMultiItem(NotifyCollectionChangedEventArgs e)
 		{
-			NotifyCollectionChangedEventHandler propertyChanged = CollectionChanged;
+			NotifyCollectionChangedEventHandler collectionChanged = CollectionChanged;
 
-			if (propertyChanged == null)
+			if (collectionChanged == null)
 			{
 				return;
 			}
 
 			foreach (NotifyCollectionChangedEventHandler handler in
-				propertyChanged.GetInvocationList().OfType<NotifyCollectionChangedEventHandler>())
+				collectionChanged.GetInvocationList().OfType<NotifyCollectionChangedEventHandler>())
 			{
 				handler(this, handler.Target is System.ComponentModel.ICollectionView
 					? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)

@@ -31,15 +31,15 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Collections
 
 		private void OnCollectionChangedMultiItem(NotifyCollectionChangedEventArgs e)
 		{
-			NotifyCollectionChangedEventHandler propertyChanged = CollectionChanged;
+			NotifyCollectionChangedEventHandler collectionChanged = CollectionChanged;
 
-			if (propertyChanged == null)
+			if (collectionChanged == null)
 			{
 				return;
 			}
 
 			foreach (NotifyCollectionChangedEventHandler handler in
-				propertyChanged.GetInvocationList().OfType<NotifyCollectionChangedEventHandler>())
+				collectionChanged.GetInvocationList().OfType<NotifyCollectionChangedEventHandler>())
 			{
 				handler(this, handler.Target is ICollectionView
 					? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)
