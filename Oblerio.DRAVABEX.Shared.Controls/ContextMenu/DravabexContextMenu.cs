@@ -157,9 +157,9 @@ namespace Oblerio.DRAVABEX.Shared.Controls.ContextMenu
 			// Space above the menu keeps a 12 unit gap to the screen top and the space below keeps
 			// 7 units. For example, top at 300, bottom at 500 and screen height 1080 give 288 and
 			// 573, so the maximum height is 573.
-			double height = VisualMeasurement.GetLeftTopPosition(this).Y - 12;
-			double height2 = VisualMeasurement.GetCurrentScreenHeight(this) - VisualMeasurement.GetRightBottomPosition(this).Y - 7;
-			CustomItemsMaxHeight = Math.Max(height, height2);
+			double spaceAbove = VisualMeasurement.GetLeftTopPosition(this).Y - 12;
+			double spaceBelow = VisualMeasurement.GetCurrentScreenHeight(this) - VisualMeasurement.GetRightBottomPosition(this).Y - 7;
+			CustomItemsMaxHeight = Math.Max(spaceAbove, spaceBelow);
 		}
 
 		private void OnCustomMenuItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
