@@ -94,10 +94,10 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Services.TextSearchService
             {
                 int firstMiddleIndex = firstIndex + 1;
                 // Index of the last part of the window, not of a middle part.
-                int lastMiddleIndex = firstIndex + searchStringParts.Count - 1;
+                int lastIndex = firstIndex + searchStringParts.Count - 1;
 
                 StringPart firstPart = stringParts[firstIndex];
-                StringPart lastPart = stringParts[lastMiddleIndex];
+                StringPart lastPart = stringParts[lastIndex];
 
                 if (StartPartEndsWithFirstSearchStringPart(firstPart, firstSearchStringPart) &&
                     MiddlePartsMatchWithMiddleSearchStringParts(stringParts.Skip(firstMiddleIndex).Take(middlePartCount),
