@@ -39,21 +39,21 @@ namespace Oblerio.DRAVABEX.Shared.Controls
         private void AddChildren(NotifyCollectionChangedEventArgs args, BaseReadOnlyObservableCollection<IFlatTreeItem> children)
         {
             var newStartingIndex = args.NewStartingIndex;
-            var parent = (IFlatTreeItem)args.NewItems[0];
+            var firstNewChild = (IFlatTreeItem)args.NewItems[0];
 
             int index;
             // In Post order a parent comes after its visible descendants. So the new children go
             // before the parent and before all visible items of the later siblings.
-            if (_directionFunc(parent.Parent) == TraverseDirection.Post)
+            if (_directionFunc(firstNewChild.Parent) == TraverseDirection.Post)
             {
-                index = Collection.IndexOf(parent.Parent) - TraverseItemsProvider.Traverse(children.Skip(newStartingIndex + args.NewItems.Count), SelectOnlyExpandedChildren, _directionFunc).Count();
+                index = Collection.IndexOf(firstNewChild.Parent) - TraverseItemsProvider.Traverse(children.Skip(newStartingIndex + args.NewItems.Count), SelectOnlyExpandedChildren, _directionFunc).Count();
             }
             else
             {
                 // In Pre order the new children go after the parent and after all visible items of
                 // the earlier siblings. For example, a parent at 4 with two earlier siblings, one
                 // of them expanded with 3 visible children, gives 4 + 1 + 5 = 10.
-                index = Collection.IndexOf(parent.Parent) + 1 + TraverseItemsProvider.Traverse(children.Take(newStartingIndex), SelectOnlyExpandedChildren, _directionFunc).Count();
+                index = Collection.IndexOf(firstNewChild.Parent) + 1 + TraverseItemsProvider.Traverse(children.Take(newStartingIndex), SelectOnlyExpandedChildren, _directionFunc).Count();
             }
 
             foreach (var item in TraverseItemsProvider.Traverse(args.NewItems.Cast<IFlatTreeItem>(), SelectOnlyExpandedChildren, _directionFunc).Select(RegisterEvents))
@@ -194,12 +194,12 @@ namespace Oblerio.DRAVABEX.Shared.Controls
                     // ToList forces the traversal, so UnregisterEvents runs on every hidden
                     // descendant before they leave the view. The item's own subscription stays in
                     // place.
-                    var itemToRemove = TraverseItemsProvider.Traverse(item.Children, SelectOnlyExpandedChildren, _directionFunc)
-                                                            .Select(UnregisterEvents)
-                                                            .ToList();
-                    if (itemToRemove.Any())
+                    var itemsToRemove = TraverseItemsProvider.Traverse(item.Children, SelectOnlyExpandedChildren, _directionFunc)
+                                                             .Select(UnregisterEvents)
+                                                             .ToList();
+                    if (itemsToRemove.Any())
                     {
-                        Collection.RemoveRange(itemToRemove);
+                        Collection.RemoveRange(itemsToRemove);
                     }
 
                     RemoveChildrenCollectionChanged(item.Children);
@@ -327,11 +327,11 @@ namespace Oblerio.DRAVABEX.Shared.Controls
             var newStartingIndexInView = GetNewStartIndexForMoveOrReplace(oldItemsToRemove);
             Collection.Remove(newStartingIndexInView, oldItemsToRemove.Count);
 
-            var itemToAdd = TraverseItemsProvider.Traverse(args.NewItems.Cast<IFlatTreeItem>().Single(), SelectOnlyExpandedChildren, _directionFunc)
-                                                 .Select(RegisterEvents)
-                                                 .ToList();
+            var itemsToAdd = TraverseItemsProvider.Traverse(args.NewItems.Cast<IFlatTreeItem>().Single(), SelectOnlyExpandedChildren, _directionFunc)
+                                                  .Select(RegisterEvents)
+                                                  .ToList();
 
-            Collection.Insert(newStartingIndexInView, itemToAdd);
+            Collection.Insert(newStartingIndexInView, itemsToAdd);
         }
 
         private void ReplaceRoots(NotifyCollectionChangedEventArgs args)
@@ -343,11 +343,11 @@ namespace Oblerio.DRAVABEX.Shared.Controls
             var newStartingIndexInView = GetNewStartIndexForMoveOrReplace(oldItemsToRemove);
             Collection.Remove(newStartingIndexInView, oldItemsToRemove.Count);
 
-            var itemToAdd = TraverseItemsProvider.Traverse(args.NewItems.Cast<IFlatTreeItem>().Single(), SelectOnlyExpandedChildren, _directionFunc)
-                                                 .Select(RegisterEvents)
-                                                 .ToList();
+            var itemsToAdd = TraverseItemsProvider.Traverse(args.NewItems.Cast<IFlatTreeItem>().Single(), SelectOnlyExpandedChildren, _directionFunc)
+                                                  .Select(RegisterEvents)
+                                                  .ToList();
 
-            Collection.Insert(newStartingIndexInView, itemToAdd);
+            Collection.Insert(newStartingIndexInView, itemsToAdd);
         }
 
         private void RootsCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
@@ -385,8 +385,7 @@ namespace Oblerio.DRAVABEX.Shared.Controls
                 return Enumerable.Empty<IFlatTreeItem>();
             }
 
-            var children = item.Children;
-            return children;
+            return item.Children;
         }
 
         /// <summary>
