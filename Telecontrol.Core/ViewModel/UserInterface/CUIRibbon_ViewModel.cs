@@ -393,9 +393,9 @@ namespace TelecontrolCore.ViewModel.UserInterface
 
             // Setting SelectedElement to null and back forces a change notification, so views
             // bound to the selection redraw with the new name display mode.
-            IBaseElement temp = CDataManager.ProjectList.Current.SelectedElement;
+            IBaseElement itfSelected = CDataManager.ProjectList.Current.SelectedElement;
             CDataManager.ProjectList.Current.SelectedElement = null;
-            CDataManager.ProjectList.Current.SelectedElement = temp;
+            CDataManager.ProjectList.Current.SelectedElement = itfSelected;
         }
         private void SelectProtocol(object obj)
         {
@@ -724,17 +724,17 @@ namespace TelecontrolCore.ViewModel.UserInterface
         {
             if (itfElement is IInfoObjectServer)
             {
-                var TempIEC60870 = itfElement as IInfoObjectServer;
+                var itfInfoObject = itfElement as IInfoObjectServer;
 
                 // Types whose name contains "_M_" take the monitoring preselection; every other
                 // info object takes the control preselection.
                 if (itfElement.GetType().Name.Contains("_M_"))
                 {
-                    TempIEC60870.ChangeDataObjectType(CDataManager.AppProperties.Preselect60870TimestampMon, PreselectIEC60870MeasureMon.ID);
+                    itfInfoObject.ChangeDataObjectType(CDataManager.AppProperties.Preselect60870TimestampMon, PreselectIEC60870MeasureMon.ID);
                 }
                 else
                 {
-                    TempIEC60870.ChangeDataObjectType(CDataManager.AppProperties.Preselect60870TimestampCtl, PreselectIEC60870MeasureCtl.ID);
+                    itfInfoObject.ChangeDataObjectType(CDataManager.AppProperties.Preselect60870TimestampCtl, PreselectIEC60870MeasureCtl.ID);
                 }
             }
         }
@@ -748,7 +748,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
         {
             if (itfElement is IInfoObjectServer)
             {
-                var TempIEC60870 = itfElement as IInfoObjectServer;
+                var itfInfoObject = itfElement as IInfoObjectServer;
 
                 // The new element itself is excluded so its own starting address does not count
                 // toward the maximum.
@@ -759,7 +759,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
 
                     if (MaxObjectAddr < uint.MaxValue)
                     {
-                        TempIEC60870.ChangeDataObjectAddr(MaxObjectAddr + 1);
+                        itfInfoObject.ChangeDataObjectAddr(MaxObjectAddr + 1);
                     }
                 }
             }
@@ -770,7 +770,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
         /// </summary>
         private void ChangeASDUAddr_IEC60870(IBaseElement itfElement)
         {
-            CASDULayer TempIEC60870 = itfElement as CASDULayer;
+            CASDULayer cASDULayer = itfElement as CASDULayer;
 
             List<CASDULayer> ListObject = itfElement.Parent.Subnodes.FindAll(x => x.GetType() == itfElement.GetType() && x != itfElement).Cast<CASDULayer>().ToList();
             if (ListObject.Count > 0)
@@ -779,7 +779,7 @@ namespace TelecontrolCore.ViewModel.UserInterface
 
                 if (MaxObjectAddr < int.MaxValue)
                 {
-                    TempIEC60870.ChangeASDUAddr(MaxObjectAddr + 1);
+                    cASDULayer.ChangeASDUAddr(MaxObjectAddr + 1);
                 }
             }
         }
