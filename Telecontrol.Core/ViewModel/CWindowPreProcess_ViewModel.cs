@@ -65,8 +65,8 @@ namespace TelecontrolCore.ViewModel
                 // the original when its properties are looked up by name.
                 _CopySignal.SignalType = _OriginalSignal.SignalType;
 
-                foreach (CProperty tmp in _OriginalSignal.Properties.FindAll(x => x.Value.Save))
-                    _CopySignal.Properties.Find(x => x.Name == tmp.Name).Value.Value = tmp.Value.Value;
+                foreach (CProperty cProperty in _OriginalSignal.Properties.FindAll(x => x.Value.Save))
+                    _CopySignal.Properties.Find(x => x.Name == cProperty.Name).Value.Value = cProperty.Value.Value;
             }
         }
 
@@ -78,8 +78,8 @@ namespace TelecontrolCore.ViewModel
         /// </summary>
         public void AssumeChanges()
         {
-            foreach (CProperty tmp in _CopySignal.Properties.FindAll(x => x.Value.Save))
-                _OriginalSignal.Properties.Find(x => x.Name == tmp.Name).Value.Value = tmp.Value.Value;
+            foreach (CProperty cProperty in _CopySignal.Properties.FindAll(x => x.Value.Save))
+                _OriginalSignal.Properties.Find(x => x.Name == cProperty.Name).Value.Value = cProperty.Value.Value;
         }
 
         public void ShowFrameProperties()
