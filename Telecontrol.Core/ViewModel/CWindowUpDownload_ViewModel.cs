@@ -99,48 +99,48 @@ namespace TelecontrolCore.ViewModel
             ((Window)obj).Cursor = Cursors.AppStarting;
             // The address is saved before connecting, so it is remembered even if the connection
             // fails.
-            CSSHApplication tmpCSSH = new CSSHApplication(IPAddess, UserName, Password);
+            CSSHApplication cSSHApplication = new CSSHApplication(IPAddess, UserName, Password);
             AddIPToList(IPAddess, UserName);
             // Any exception is shown as an error. The cursor is still restored, and the dialog
             // stays open so the user can retry.
             try
             {
-                var tmpClient = tmpCSSH.SSHConnect();
-                if (tmpClient.IsConnected)
+                var cSshClient = cSSHApplication.SSHConnect();
+                if (cSshClient.IsConnected)
                 {
-                    var tmpVersion = tmpCSSH.GetBootprojectVersion(tmpClient);
+                    var eVersion = cSSHApplication.GetBootprojectVersion(cSshClient);
 
-                    if (tmpVersion != Enum_Bootproject_Version.Error)
+                    if (eVersion != Enum_Bootproject_Version.Error)
                     {
                         // If there is no boot project, the user is offered the wizard. Declining
                         // leaves bFinished false, so the transfer below still runs.
-                        if (!tmpCSSH.ExitsBootproject(tmpClient))
+                        if (!cSSHApplication.ExitsBootproject(cSshClient))
                         {
-                            tmpClient.Disconnect();
+                            cSshClient.Disconnect();
 
                             if (System.Windows.Forms.MessageBox.Show(CLanguageModel.GetText("msgSCPBootAppDownloadQuestion"),
                                                       CLanguageModel.GetText("msgInfo"),
                                                       System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                             {
-                                WindowWizard tmpWindowWizard = new WindowWizard();
-                                tmpWindowWizard.Owner = Application.Current.MainWindow;
-                                tmpWindowWizard.ShowDialog();
+                                WindowWizard wndWizard = new WindowWizard();
+                                wndWizard.Owner = Application.Current.MainWindow;
+                                wndWizard.ShowDialog();
                                 bFinished = true;
                             }
                         }
-                        else if (tmpVersion == Enum_Bootproject_Version.NewVersion)
+                        else if (eVersion == Enum_Bootproject_Version.NewVersion)
                         {
                             if (System.Windows.Forms.MessageBox.Show(CLanguageModel.GetText("msgSCPBootAppUpdateNecessary"),
                                                       CLanguageModel.GetText("msgInfo"),
                                                       System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                             {
-                                WindowWizard tmpWindowWizard = new WindowWizard();
-                                tmpWindowWizard.Owner = Application.Current.MainWindow;
-                                tmpWindowWizard.ShowDialog();
+                                WindowWizard wndWizard = new WindowWizard();
+                                wndWizard.Owner = Application.Current.MainWindow;
+                                wndWizard.ShowDialog();
                                 bFinished = true;
                             }
                         }
-                        else if (tmpVersion == Enum_Bootproject_Version.OldVersion)
+                        else if (eVersion == Enum_Bootproject_Version.OldVersion)
                         {
                             System.Windows.Forms.MessageBox.Show(CLanguageModel.GetText("msgSCPConfiguratorUpdateNecessary"),
                                      CLanguageModel.GetText("msgInfo"),
@@ -153,15 +153,15 @@ namespace TelecontrolCore.ViewModel
                         if (!bFinished || Environment.GetCommandLineArgs().Contains("debug"))
                         {
                             // This check connection is closed before the SCP transfer starts.
-                            tmpClient.Disconnect();
+                            cSshClient.Disconnect();
 
                             if (Upload)
                             {
-                                bFinished = tmpCSSH.SCPUpload();
+                                bFinished = cSSHApplication.SCPUpload();
                             }
                             else
                             {
-                                bFinished = tmpCSSH.SCPDownload();
+                                bFinished = cSSHApplication.SCPDownload();
                             }
                         }
                     }
