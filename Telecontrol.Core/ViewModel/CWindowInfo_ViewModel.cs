@@ -459,9 +459,9 @@ namespace TelecontrolCore.ViewModel
         /// </summary>
         private void ThirdPartySoftware(object obj)
         {
-            WindowThirdPartySoftware tmpWindow = new WindowThirdPartySoftware();
-            tmpWindow.Owner = (Window)obj;
-            tmpWindow.ShowDialog();
+            WindowThirdPartySoftware wndThirdPartySoftware = new WindowThirdPartySoftware();
+            wndThirdPartySoftware.Owner = (Window)obj;
+            wndThirdPartySoftware.ShowDialog();
         }
     }
 }
