@@ -62,7 +62,7 @@ namespace TelecontrolCore.ViewModel
             public string DescriptionDE { get; set; }
             public string DescriptionEN { get; set; }
 
-            public CVersionInfo (string sDescriptionDE, string sDescriptionEN, string sAuthor, string sVersion, string dtTime)
+            public CVersionInfo (string sDescriptionDE, string sDescriptionEN, string sAuthor, string sVersion, string sDate)
             {
                 // Any language tag other than "DE" (in any letter case) gets the English text.
                 if(CDataManager.AppProperties.CurrentLangTag.ToUpper() == "DE")
@@ -75,7 +75,7 @@ namespace TelecontrolCore.ViewModel
                 }            
 
                 Author = sAuthor;
-                Date = dtTime;
+                Date = sDate;
                 Version = sVersion;
 
                 // Rows are numbered in the order they are created, so the oldest entry gets 1.
