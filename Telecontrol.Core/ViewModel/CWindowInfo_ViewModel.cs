@@ -16,11 +16,11 @@ namespace TelecontrolCore.ViewModel
 
         public string PRG_NAME
         {
-            get { return "Telecontrol Configurator"; }
+            get { return CDataManager.C_PRG_NAME; }
         }
         public string PRG_DATE
         {
-            get { return "2019-03-12"; }
+            get { return CDataManager.C_PRG_DATE; }
         }
         /// <summary>
         /// This matches the version of the newest changelog entry without its leading "V", so both
@@ -28,7 +28,7 @@ namespace TelecontrolCore.ViewModel
         /// </summary>
         public string PRG_VERSION
         {
-            get { return "1.0.13.2"; }
+            get { return CDataManager.C_PRG_VERSION; }
         }
 
 
