@@ -270,10 +270,10 @@ namespace TelecontrolCore.View.UserInterface
 
         private void Event_Control_MouseEnter(object sender, MouseEventArgs e)
         {
-            var oc = sender as Control;
+            var cControl = sender as Control;
             // Every control built by CreateControl carries its CProperty in Tag, which this
             // handler and the value handlers rely on.
-            CProperty cProp = oc.Tag as CProperty;
+            CProperty cProp = cControl.Tag as CProperty;
 
             lblTooltipHeader.Content = cProp.Description.GetText();
             lblTooltip.Text = cProp.Description.GetTooltip();
@@ -295,8 +295,8 @@ namespace TelecontrolCore.View.UserInterface
             string sValue = string.Empty;
             if (sender is Control)
             {
-                var oc = ((Control)sender);
-                CProperty oProp = oc.Tag as CProperty;
+                var cControl = ((Control)sender);
+                CProperty oProp = cControl.Tag as CProperty;
 
                 if (sender is Int32EditBox)
                 {
