@@ -144,8 +144,8 @@ namespace Oblerio.DRAVABEX.Shared.StandardControlStyles.Behavior
         /// </summary>
         private static void EventRegistration<TUiType>(DependencyObject dp, DependencyPropertyChangedEventArgs args, System.Action<TUiType> registerEventAction, System.Action<TUiType> unregisterEventAction) where TUiType : class
         {
-            var gridViewObject = dp as TUiType;
-            if (gridViewObject == null)
+            var uiObject = dp as TUiType;
+            if (uiObject == null)
             {
                 throw new System.InvalidOperationException("GridViewBehavior only allowed on DataGrid.");
             }
@@ -158,11 +158,11 @@ namespace Oblerio.DRAVABEX.Shared.StandardControlStyles.Behavior
 
             if (value.Value == true)
             {
-                registerEventAction.Invoke(gridViewObject);
+                registerEventAction.Invoke(uiObject);
             }
             else
             {
-                unregisterEventAction.Invoke(gridViewObject);
+                unregisterEventAction.Invoke(uiObject);
             }
         }
         
