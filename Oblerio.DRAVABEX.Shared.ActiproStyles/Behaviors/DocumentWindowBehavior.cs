@@ -48,7 +48,7 @@ namespace Oblerio.DRAVABEX.Shared.ActiproStyles.Behaviors {
          // being removed.
          if ((bool) e.NewValue) {
             tabItem.MouseDoubleClick += WindowOnMouseDoubleClick;
-            tabItem.Unloaded += TabControlOnUnloaded;
+            tabItem.Unloaded += TabItemOnUnloaded;
          } else {
             // Unloaded stays subscribed here; it detaches itself when it fires.
             tabItem.MouseDoubleClick -= WindowOnMouseDoubleClick;
@@ -59,12 +59,12 @@ namespace Oblerio.DRAVABEX.Shared.ActiproStyles.Behaviors {
       /// Removes both handlers when the tab unloads; they are attached again when the tab loads
       /// while the property is still true.
       /// </summary>
-      private static void TabControlOnUnloaded(object sender, RoutedEventArgs routedEventArgs) {
+      private static void TabItemOnUnloaded(object sender, RoutedEventArgs routedEventArgs) {
          if (!(sender is AdvancedTabItem tabItem)) {
             return;
          }
          tabItem.MouseDoubleClick -= WindowOnMouseDoubleClick;
-         tabItem.Unloaded -= TabControlOnUnloaded;
+         tabItem.Unloaded -= TabItemOnUnloaded;
          tabItem.Loaded += TabItemOnLoaded;
       }
 
@@ -75,7 +75,7 @@ namespace Oblerio.DRAVABEX.Shared.ActiproStyles.Behaviors {
          tabItem.Loaded -= TabItemOnLoaded;
          if (GetFloatOnDoubleClick(tabItem)) {
             tabItem.MouseDoubleClick += WindowOnMouseDoubleClick;
-            tabItem.Unloaded += TabControlOnUnloaded;
+            tabItem.Unloaded += TabItemOnUnloaded;
          }
       }
 
