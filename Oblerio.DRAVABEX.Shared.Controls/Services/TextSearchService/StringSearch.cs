@@ -93,7 +93,6 @@ namespace Oblerio.DRAVABEX.Shared.Controls.Services.TextSearchService
             for (int firstIndex = 0; firstIndex <= stringParts.Count - searchStringParts.Count; firstIndex++)
             {
                 int firstMiddleIndex = firstIndex + 1;
-                // Index of the last part of the window, not of a middle part.
                 int lastIndex = firstIndex + searchStringParts.Count - 1;
 
                 StringPart firstPart = stringParts[firstIndex];
