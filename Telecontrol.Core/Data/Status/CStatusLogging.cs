@@ -8,11 +8,11 @@ namespace TelecontrolCore.Data.Status
         /// "###1" to "###3" are replaced by the matching argument. Placeholders with no argument
         /// become empty text.
         /// </summary>
-        public void AddStatus(ENUM_MSG_TYPE eType, object oSource, string sMessage, string xReplaceText1 = "", string xReplaceText2 = "", string xReplaceText3 = "")
+        public void AddStatus(ENUM_MSG_TYPE eType, object oSource, string sMessage, string sReplaceText1 = "", string sReplaceText2 = "", string sReplaceText3 = "")
         {
-            sMessage = sMessage.Replace("###1", xReplaceText1);
-            sMessage = sMessage.Replace("###2", xReplaceText2);
-            sMessage = sMessage.Replace("###3", xReplaceText3);
+            sMessage = sMessage.Replace("###1", sReplaceText1);
+            sMessage = sMessage.Replace("###2", sReplaceText2);
+            sMessage = sMessage.Replace("###3", sReplaceText3);
 
             // The event is raised only when a handler is attached; otherwise the message is
             // dropped.
