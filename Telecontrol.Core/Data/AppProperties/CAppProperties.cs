@@ -116,8 +116,8 @@ namespace TelecontrolCore.Data.AppProperties
 
                 xmlWrite.WriteStartDocument();
                 xmlWrite.WriteStartElement(CAppProperties.C_XML_START_ELEMENT);
-                xmlWrite.WriteAttributeString("Version", "1.0.13.2");
-                xmlWrite.WriteAttributeString("Guid", "97D586C1-8DD1-48F3-880F-8853A6485540");
+                xmlWrite.WriteAttributeString("Version", CDataManager.C_PRG_VERSION);
+                xmlWrite.WriteAttributeString("Guid", CDataManager.C_PRG_GUID);
                 // Uses the current culture's date format, and Read never parses it.
                 xmlWrite.WriteAttributeString("Generated", DateTime.Now.ToString());
 

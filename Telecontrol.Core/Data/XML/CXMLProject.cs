@@ -83,8 +83,8 @@ namespace TelecontrolCore.Data.XML
       XmlWriter xmlWriter = XmlWriter.Create(sb, settings);
       xmlWriter.WriteStartDocument();
       xmlWriter.WriteStartElement(C_XML_START_ELEMENT);
-      xmlWriter.WriteAttributeString("Version", "1.0.13.2");
-      xmlWriter.WriteAttributeString("Guid", "97D586C1-8DD1-48F3-880F-8853A6485540");
+      xmlWriter.WriteAttributeString("Version", CDataManager.C_PRG_VERSION);
+      xmlWriter.WriteAttributeString("Guid", CDataManager.C_PRG_GUID);
       // Written in the current culture's format. On load it is only echoed to the status log,
       // never parsed.
       xmlWriter.WriteAttributeString("Generated", DateTime.Now.ToString());
