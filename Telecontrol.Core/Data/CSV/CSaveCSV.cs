@@ -33,7 +33,7 @@ namespace TelecontrolCore.Data.CSV
 
                 swStreamWriter = new StreamWriter(sFileName, false, Encoding.UTF8);
                 // The first line is always skipped on import, so its layout is not read back.
-                swStreamWriter.WriteLine("Version;1.0.0;" + cProject.SelectedElement.Name + ";" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                swStreamWriter.WriteLine("Version;" + C_VERSION + ";" + cProject.SelectedElement.Name + ";" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
                 if (cProject.SelectedElement.Subnodes.Count > 0)
                 {
@@ -145,7 +145,6 @@ namespace TelecontrolCore.Data.CSV
         private static void Create_Properties(IBaseElement itfElement, StreamWriter swStreamWriter)
         {
             string sLine = null;
-            sLine = null;
             foreach (CProperty cProp in itfElement.Properties)
             {
                 if (cProp.Value.Save == true || cProp.Name == "Index")
