@@ -385,9 +385,9 @@ namespace TelecontrolCore.Data.AppProperties
             try
             {
                 rsa.FromXmlString(PrivateKey);
-                byte[] v = Convert.FromBase64String(sText);
-                byte[] deverJiami = rsa.Decrypt(v, true);
-                return Encoding.UTF8.GetString(deverJiami).ToString();
+                byte[] encryptedData = Convert.FromBase64String(sText);
+                byte[] decryptedData = rsa.Decrypt(encryptedData, true);
+                return Encoding.UTF8.GetString(decryptedData);
             }
             finally
             {
