@@ -25,9 +25,9 @@ namespace TelecontrolCore.Data.Mapping.Objects
             string[] arrValues = sValue.Split('|');
             if (arrValues.Length == 2)
             {
-                ByteAddress = System.Convert.ToInt32((arrValues)[0]);
+                ByteAddress = System.Convert.ToInt32(arrValues[0]);
                 ENUM_SignalType eSignalType;
-                Enum.TryParse((arrValues)[1], out eSignalType);
+                Enum.TryParse(arrValues[1], out eSignalType);
                 SignalType = eSignalType;
             }
         }
