@@ -328,14 +328,14 @@ namespace TelecontrolCore.Data.Mapping
         {
             if (!_SignalEntries.Exists(x => x is CModule && x.SignalType == ENUM_SignalType.Local))
             {
-                var localVar = new CModule
+                var localModule = new CModule
                 {
                     SignalType = ENUM_SignalType.Local,
                     Slot = 0,
                     Name = CLanguageModel.GetText("msgGlobalVar"),
                 };
 
-                Add(Guid.Empty, localVar);
+                Add(Guid.Empty, localModule);
             }
 
             this.ListUpdate?.Invoke(this);
@@ -387,10 +387,10 @@ namespace TelecontrolCore.Data.Mapping
         private void UpdateLocalAddress()
         {
             // Update der Adresse
-            IMappingItem malocal = this.FirstOrDefault(x => x is CModule && x.SignalType == ENUM_SignalType.Local);
-            if (malocal != null)
+            IMappingItem localModule = this.FirstOrDefault(x => x is CModule && x.SignalType == ENUM_SignalType.Local);
+            if (localModule != null)
             {
-                var lstVar = malocal.Subnodes.FindAll(x => x is CSignal && ((CSignal)x).SignalType == ENUM_SignalType.Local).Cast<CSignal>().ToList();
+                var lstVar = localModule.Subnodes.FindAll(x => x is CSignal && ((CSignal)x).SignalType == ENUM_SignalType.Local).Cast<CSignal>().ToList();
 
                 int ix = 1;
                 foreach (var cVar in lstVar)
