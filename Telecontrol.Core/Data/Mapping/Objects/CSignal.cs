@@ -19,7 +19,7 @@ namespace TelecontrolCore.Data.Mapping.Objects
         #region General
 
         private ENUM_SignalType _SignalType;
-        private Guid _ID, _ProProcessID;
+        private Guid _ID, _PreProcessID;
         private string _Variable, _Text;
         private bool _xScalingError = false;
         private string _Name;
@@ -246,10 +246,10 @@ namespace TelecontrolCore.Data.Mapping.Objects
         {
             get
             {
-                if (_ProProcessID == Guid.Empty) _ProProcessID = Guid.NewGuid();
-                return _ProProcessID;
+                if (_PreProcessID == Guid.Empty) _PreProcessID = Guid.NewGuid();
+                return _PreProcessID;
             }
-            set { _ProProcessID = value; }
+            set { _PreProcessID = value; }
         }
 
         [PropertySave]
