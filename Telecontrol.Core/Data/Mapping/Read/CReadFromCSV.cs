@@ -280,7 +280,7 @@ namespace TelecontrolCore.Data.Mapping.Read
                     {
                         cSignal.SignalType = ENUM_SignalType.DI;
                     }
-                    else if ((int)eDataType >= 0 && (int)eDataType <= 6)
+                    else if (eDataType >= ENUM_DataType.INT && eDataType <= ENUM_DataType.SINT)
                     {
                         cSignal.SignalType = ENUM_SignalType.AI;
                     }
@@ -293,7 +293,7 @@ namespace TelecontrolCore.Data.Mapping.Read
                     {
                         cSignal.SignalType = ENUM_SignalType.DO;
                     }
-                    else if ((int)eDataType >= 0 && (int)eDataType <= 6)
+                    else if (eDataType >= ENUM_DataType.INT && eDataType <= ENUM_DataType.SINT)
                     {
                         cSignal.SignalType = ENUM_SignalType.AO;
                     }
