@@ -149,23 +149,23 @@ namespace TelecontrolCore.Data.Protocol
                 // submodules, so it is checked before the project-wide limits.
                 if (GetSubnodeCount(itfPossibleParent.ID, tSubNode.Type) < tSubNode.Maximum)
                 {
-                    if (IsDataObject(tType) && GetObjectCount() >= 800)
+                    if (IsDataObject(tType) && GetObjectCount() >= CDataManager.C_MAX_OBJECTS)
                     {
-                        MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxObjects", 800.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxObjects", CDataManager.C_MAX_OBJECTS.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return null;
                     }
-                    if (IsConnector(tType) && GetDNP3ConnectorCount() >= 4)
+                    if (IsConnector(tType) && GetDNP3ConnectorCount() >= CDataManager.C_MAX_CONNECTIONS)
                     {
-                        MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxConnectors", 4.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxConnectors", CDataManager.C_MAX_CONNECTIONS.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return null;
                     }
                     // Only one server of each protocol family is allowed, unless the process was
                     // started with a "debug" command-line argument, which skips the limit.
-                    if (IsServer(tType) && (GetServerCount(tType)) >= 1)
+                    if (IsServer(tType) && GetServerCount(tType) >= CDataManager.C_MAX_SERVER)
                     {
                         if (!Environment.GetCommandLineArgs().Contains("debug"))
                         {
-                            MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxServer", 1.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                            MessageBox.Show(CLanguageModel.GetText("msgCanAddMaxServer", CDataManager.C_MAX_SERVER.ToString()), CLanguageModel.GetText("msgInfo"), MessageBoxButton.OK, MessageBoxImage.Hand);
                             return null;
                         }
                     }
