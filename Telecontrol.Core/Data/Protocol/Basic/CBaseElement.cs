@@ -259,7 +259,7 @@ namespace TelecontrolCore.Data.Protocol.Basic
                 }
                 return default(T);
             }
-            catch(Exception e)
+            catch(Exception)
             {
                 return default;
             }
