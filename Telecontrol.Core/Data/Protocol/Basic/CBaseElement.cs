@@ -136,12 +136,10 @@ namespace TelecontrolCore.Data.Protocol.Basic
                     // already in upper case for a match.
                     if (cSuppNode.Option.ToUpper() == sOption || string.IsNullOrEmpty(sOption))
                     {
-                        List<CPropertyModel.CobjectDescription> cObject = CPropertyModel.GetObjects(cSuppNode.Type, this.Protocol);
-                        foreach (CPropertyModel.CobjectDescription CO in cObject)
+                        List<CPropertyModel.CobjectDescription> lObjects = CPropertyModel.GetObjects(cSuppNode.Type, this.Protocol);
+                        foreach (CPropertyModel.CobjectDescription cObject in lObjects)
                         {
-                            IBaseElement iBase = null;
-                            iBase = (IBaseElement)Activator.CreateInstance(cSuppNode.Type);
-                            yield return iBase;
+                            yield return (IBaseElement)Activator.CreateInstance(cSuppNode.Type);
                         }
                     }
                 }
