@@ -58,9 +58,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3.Group
                 int iLocalIx = 0;
                 // The foreach cast throws InvalidCastException if a subnode does not implement
                 // IDataObject.
-                foreach (IDataObject cProperty3 in Subnodes)
+                foreach (IDataObject itfDataObject in Subnodes)
                 {
-                    cProperty3.UpdateIndex(iLocalIx++);
+                    itfDataObject.UpdateIndex(iLocalIx++);
                 }
             }//if
         }//Event_PropertyChanged
