@@ -72,10 +72,10 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => UpdateIndex(_Index);
 
             //  Es wird nur ein vorlaeufiger Wert vergeben. Das Aktualisieren des Index wird im Service-Projekt uebernommen!
-            var iCountAnalogInput = CDataManager.ProjectList.Current.GetElements<IBaseElement>(GetType()).Count;
+            var iCountAnalogOutput = CDataManager.ProjectList.Current.GetElements<IBaseElement>(GetType()).Count;
             // The provisional index is the count of same-type elements in the current project when
             // this is built.
-            UpdateIndex(iCountAnalogInput);
+            UpdateIndex(iCountAnalogOutput);
         }
 
         private void Event_PropertyChanged(CProperty cProperty, string sNewValue, string sLastValue)

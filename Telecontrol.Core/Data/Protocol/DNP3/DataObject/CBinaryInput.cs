@@ -72,9 +72,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DataObject
             CDataManager.AppProperties.CurrentLanguageChanged += (sender, e) => UpdateIndex(_Index);
 
             //  Es wird nur ein vorlaeufiger Wert vergeben. Das Aktualisieren des Index wird im Service-Projekt uebernommen!
-            var iCountAnalogInput = CDataManager.ProjectList.Current.GetElements<IBaseElement>(GetType()).Count;
+            var iCountBinaryInput = CDataManager.ProjectList.Current.GetElements<IBaseElement>(GetType()).Count;
             // Provisional index from the count of same-type elements in the current project.
-            UpdateIndex(iCountAnalogInput);
+            UpdateIndex(iCountBinaryInput);
         }
 
         private void Event_PropertyChanged(CProperty cProperty, string sNewValue, string sLastValue)
