@@ -70,15 +70,15 @@ namespace TelecontrolCore.Data.Protocol.IEC60870
         /// Unlike ASDUAddress, this ignores visibility. It writes the 2-byte property when present,
         /// else the 1-byte one, else nothing.
         /// </summary>
-        public void ChangeASDUAddr(int uiAddr)
+        public void ChangeASDUAddr(int iAddr)
         {
             if (this.Properties.Exists(x => x.Name == "ASDUAdr_2Byte"))
             {
-                this.SetProperty("ASDUAdr_2Byte", uiAddr.ToString());
+                this.SetProperty("ASDUAdr_2Byte", iAddr.ToString());
             }
             else if (this.Properties.Exists(x => x.Name == "ASDUAdr_1Byte"))
             {
-                this.SetProperty("ASDUAdr_1Byte", uiAddr.ToString());
+                this.SetProperty("ASDUAdr_1Byte", iAddr.ToString());
             }
         }
 
