@@ -39,14 +39,12 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
         public   string Text { get; set; }
         public   object Clone()
         {
-            CPropDescription oDesc = new CPropDescription()
+            return new CPropDescription()
             {
                 Tooltip = this.Tooltip,
                 Text = this.Text,
                 Tag = this.Tag
             };
-
-            return oDesc;
         }
     }
 }

@@ -58,7 +58,7 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
         /// </summary>
         public   object Clone()
         {
-            CPropValue oPropValue = new CPropValue()
+            return new CPropValue()
             {
                 Value = this.Value,
                 Default = this.Default,
@@ -70,8 +70,6 @@ namespace TelecontrolCore.Data.PropertyModel.SubClasses
                 IsVariable = this.IsVariable,
                 IsEditable = this.IsEditable
             };
-
-            return oPropValue;
         }
 
         #endregion
