@@ -383,18 +383,18 @@ namespace TelecontrolCore.Data.PropertyModel
                         }
                         else if (tnNode2.Name == "Window")
                         {
-                            String sWidnow = String.Empty;
+                            String sWindow = String.Empty;
                             foreach (XmlAttribute tAtt in tnNode2.Attributes)
                             {
                                 if (tAtt.Name == "Name")
                                 {
-                                    sWidnow = tAtt.InnerText;
+                                    sWindow = tAtt.InnerText;
                                 }
                             }
 
                             // A Window element without a Name attribute is skipped together with
                             // all of its properties.
-                            if (!String.IsNullOrEmpty(sWidnow))
+                            if (!String.IsNullOrEmpty(sWindow))
                             {
                                 foreach (XmlNode tn4 in tnNode2.ChildNodes)
                                 {
@@ -408,7 +408,7 @@ namespace TelecontrolCore.Data.PropertyModel
                                         // is left out.
                                         if (cProp == null)
                                             continue;
-                                        cProp.Window = sWidnow;
+                                        cProp.Window = sWindow;
 
                                         cObject.Properties.Add(cProp);
                                     }
