@@ -290,7 +290,7 @@ namespace TelecontrolCore.Data.PropertyModel
             catch (Exception ex)
             {
                 // Any exception during the read is shown to the user rather than passed on.
-                MessageBox.Show("Error while reading 'ConfiguratorProperties.xml' file! DEBUG:\n" + ex.Message.ToString() + "\n\n" + ex.StackTrace, "Error", MessageBoxButton.OK, MessageBoxImage.Information);
+                MessageBox.Show("Error while reading 'ConfiguratorProperties.xml' file! DEBUG:\n" + ex.Message + "\n\n" + ex.StackTrace, "Error", MessageBoxButton.OK, MessageBoxImage.Information);
             }
         }
 
@@ -820,8 +820,7 @@ namespace TelecontrolCore.Data.PropertyModel
 
         public static CEnum GetEnum(String sName, Protocol eProto)
         {
-            var tReturn = _lEnums.Find(x => x.Name == sName && x.Protocol == eProto);
-            return tReturn;
+            return _lEnums.Find(x => x.Name == sName && x.Protocol == eProto);
         }
 
         public static Int32 GetEnumIndex(CEnum cEnum, String sName, String sEnum, String sCurrentLanguge)
