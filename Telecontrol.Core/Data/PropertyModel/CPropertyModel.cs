@@ -625,7 +625,6 @@ namespace TelecontrolCore.Data.PropertyModel
         private static CProperty GetProperty(XmlNode tnMainNode, String sOwnerClass, Protocol eProto)
         {
             CProperty cNewProp = new CProperty();
-            var tn0 = tnMainNode;
             String sPropName = String.Empty;
             Int32 iXpos = 0;
             Int32 iYpos = 0;
@@ -635,11 +634,11 @@ namespace TelecontrolCore.Data.PropertyModel
             CProperty cPropTemplate = null;
 
             // Control
-            if (tn0.NodeType == XmlNodeType.Element)
+            if (tnMainNode.NodeType == XmlNodeType.Element)
             {
                 sPropName = String.Empty;
 
-                foreach (XmlAttribute tAtt in tn0.Attributes)
+                foreach (XmlAttribute tAtt in tnMainNode.Attributes)
                 {
                     switch (tAtt.Name)
                     {
@@ -702,7 +701,7 @@ namespace TelecontrolCore.Data.PropertyModel
                     }
                 }
 
-                foreach (XmlNode tnNodeLevel1 in tn0.ChildNodes)
+                foreach (XmlNode tnNodeLevel1 in tnMainNode.ChildNodes)
                 {
                     // The candidate control types are gathered again for every child node. A
                     // child's element name must equal a type's short Name, and the first match
