@@ -709,11 +709,11 @@ namespace TelecontrolCore.Data.PropertyModel
                     // then the shared controls.
                     List<Type> lClassList = typeof(System.Windows.Controls.Control).Assembly.GetTypes().ToList().Where(t => t.Namespace == "System.Windows.Controls").ToList();
                     lClassList.AddRange(System.Reflection.Assembly.GetExecutingAssembly().GetTypes().ToList().Where(t => t.Namespace == "TelecontrolCore.View.Controls").ToList());
-                    Assembly ap = Assembly.GetAssembly(typeof(Int32EditBox));
-                    lClassList.AddRange(ap.GetTypes().ToList().Where(t => t.Namespace == "ActiproSoftware.Windows.Controls.Editors"));
-                    Assembly ap2 = Assembly.GetAssembly(typeof(FrameTextBox));
-                    lClassList.AddRange(ap2.GetTypes().ToList().Where(t => t.Namespace == "Oblerio.DRAVABEX.Shared.Controls.StandardControls"));
-                    lClassList.AddRange(ap2.GetTypes().ToList().Where(t => t.Namespace == "Oblerio.DRAVABEX.Shared.Controls"));
+                    Assembly actiproEditorsAssembly = Assembly.GetAssembly(typeof(Int32EditBox));
+                    lClassList.AddRange(actiproEditorsAssembly.GetTypes().ToList().Where(t => t.Namespace == "ActiproSoftware.Windows.Controls.Editors"));
+                    Assembly sharedControlsAssembly = Assembly.GetAssembly(typeof(FrameTextBox));
+                    lClassList.AddRange(sharedControlsAssembly.GetTypes().ToList().Where(t => t.Namespace == "Oblerio.DRAVABEX.Shared.Controls.StandardControls"));
+                    lClassList.AddRange(sharedControlsAssembly.GetTypes().ToList().Where(t => t.Namespace == "Oblerio.DRAVABEX.Shared.Controls"));
 
                     Type tType = lClassList.Find(x => x.Name == tnNodeLevel1.Name);
                     if (tType != null)
@@ -873,8 +873,8 @@ namespace TelecontrolCore.Data.PropertyModel
                 var tMarginArray = tMargin.Value.Split(',');
                 if (tMarginArray.Count() == 4)
                 {
-                    Int32 xNew = Convert.ToInt32(tMarginArray[iMarginIx]) + iValue;
-                    tMarginArray[iMarginIx] = xNew.ToString();
+                    Int32 iNew = Convert.ToInt32(tMarginArray[iMarginIx]) + iValue;
+                    tMarginArray[iMarginIx] = iNew.ToString();
                     tMargin.Value = String.Join(",", tMarginArray);
                 }
             }
