@@ -56,34 +56,34 @@ namespace TelecontrolCore.Data.Language
                     {
                         // A language node that has no Text child keeps Text as null, and this
                         // still counts as a found key in GetText.
-                        CLanguageItem temp = new CLanguageItem();
-                        temp.Key = sKey;
-                        temp.LanguageTag = xnSubNode.Name.ToLower();
+                        CLanguageItem cLanguageItem = new CLanguageItem();
+                        cLanguageItem.Key = sKey;
+                        cLanguageItem.LanguageTag = xnSubNode.Name.ToLower();
 
                         foreach (XmlNode xnLanguageText in xnSubNode.ChildNodes)
                         {
 
                             if (xnLanguageText.Name.ToLower() == "Text".ToLower())
                             {
-                                temp.Text = xnLanguageText.InnerText;
+                                cLanguageItem.Text = xnLanguageText.InnerText;
                                 // The two-character sequence backslash-n in the XML becomes a real
                                 // line break.
-                                if (temp.Text.IndexOf("\\n") != -1)
+                                if (cLanguageItem.Text.IndexOf("\\n") != -1)
                                 {
-                                    temp.Text = temp.Text.Replace("\\n", "\n");
+                                    cLanguageItem.Text = cLanguageItem.Text.Replace("\\n", "\n");
                                 }
                             }
                             if (xnLanguageText.Name.ToLower() == "Tooltip".ToLower())
                             {
-                                temp.ToolTip = xnLanguageText.InnerText;
-                                if (temp.ToolTip.IndexOf("\\n") != -1)
+                                cLanguageItem.ToolTip = xnLanguageText.InnerText;
+                                if (cLanguageItem.ToolTip.IndexOf("\\n") != -1)
                                 {
-                                    temp.ToolTip = temp.ToolTip.Replace("\\n", "\n");
+                                    cLanguageItem.ToolTip = cLanguageItem.ToolTip.Replace("\\n", "\n");
                                 }
                             }
                         }
                         // The result is one entry per key and language pair.
-                        _cLanguageItems.Add(temp);
+                        _cLanguageItems.Add(cLanguageItem);
                     }
                 }
             }
@@ -102,16 +102,16 @@ namespace TelecontrolCore.Data.Language
             if (CPropertyModel.ReadDone)
             {
                 // The tag is compared without case, but the key must match exactly, case included.
-                CLanguageItem temp = _cLanguageItems.Find(x => x.LanguageTag.ToLower() == CDataManager.AppProperties.CurrentLangTag.ToLower() && x.Key == sElementName);
+                CLanguageItem cLanguageItem = _cLanguageItems.Find(x => x.LanguageTag.ToLower() == CDataManager.AppProperties.CurrentLangTag.ToLower() && x.Key == sElementName);
 
-                if (temp != null)
+                if (cLanguageItem != null)
                 {
-                    sResult = temp.Text;
+                    sResult = cLanguageItem.Text;
 
                     // Placeholder one is replaced in the original text; the later placeholders
                     // then build on the result.
                     if (!string.IsNullOrEmpty(sAdd1))
-                        sResult = temp.Text?.Replace("###1", sAdd1);
+                        sResult = cLanguageItem.Text?.Replace("###1", sAdd1);
 
                     if (!string.IsNullOrEmpty(sAdd2))
                         sResult = sResult?.Replace("###2", sAdd2);
@@ -155,15 +155,15 @@ namespace TelecontrolCore.Data.Language
         {
             string sResult = string.Empty;
             // Unlike GetText, this does not wait for ReadDone and does not report missing keys.
-            CLanguageItem temp = _cLanguageItems.Find(x => x.LanguageTag.ToLower() == CDataManager.AppProperties.CurrentLangTag.ToLower() && x.Key == sElementName);
+            CLanguageItem cLanguageItem = _cLanguageItems.Find(x => x.LanguageTag.ToLower() == CDataManager.AppProperties.CurrentLangTag.ToLower() && x.Key == sElementName);
 
-            if (temp != null)
+            if (cLanguageItem != null)
             {
-                sResult = temp.ToolTip;
+                sResult = cLanguageItem.ToolTip;
 
                 // An item without a Tooltip node keeps a null ToolTip, also with placeholders.
                 if (!string.IsNullOrEmpty(sAdd1))
-                    sResult = temp.ToolTip?.Replace("###1", sAdd1);
+                    sResult = cLanguageItem.ToolTip?.Replace("###1", sAdd1);
 
                 if (!string.IsNullOrEmpty(sAdd2))
                     sResult = sResult?.Replace("###2", sAdd2);
