@@ -311,7 +311,7 @@ namespace TelecontrolCore.Data.Language
                 {
                     DependencyObject childDO = (DependencyObject)child;
 
-                    lObjectSet.Add((DependencyObject)childDO);
+                    lObjectSet.Add(childDO);
                     // The walk is depth-first and recursive, with the parent listed before its
                     // children.
                     lObjectSet.AddRange(GetAllObjects(childDO));
