@@ -35,7 +35,7 @@ namespace TelecontrolCore.Data.Plausibility
 
             /// could start with a number
             if (!string.IsNullOrEmpty(sFinalValue) &&
-                double.TryParse(System.Convert.ToString(sFinalValue.Substring(0, 1)), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out double value))
+                double.TryParse(sFinalValue.Substring(0, 1), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out double value))
                 sFinalValue = "_" + sFinalValue;
 
             return sFinalValue;
