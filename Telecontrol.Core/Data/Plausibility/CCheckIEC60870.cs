@@ -40,11 +40,11 @@ namespace TelecontrolCore.Data.Plausibility
 
                     // Compares the stored ASDUAdr_2Byte property of the other ASDUs against this
                     // ASDU's ASDUAddress.
-                    CASDULayer currentASDU = lstElements.Find(x => x != cASDU && x.GetPropertyValueByName<int>("ASDUAdr_2Byte") == cASDU.ASDUAddress);
+                    CASDULayer duplicateASDU = lstElements.Find(x => x != cASDU && x.GetPropertyValueByName<int>("ASDUAdr_2Byte") == cASDU.ASDUAddress);
 
                     // lstUsed keeps the first member of a duplicate pair, so that pair is reported
                     // once, on the first ASDU, instead of on both.
-                    if (currentASDU != null && !lstUsed.Contains(currentASDU))
+                    if (duplicateASDU != null && !lstUsed.Contains(duplicateASDU))
                     {
                         lstUsed.Add(cASDU);
                         xValid = false;
@@ -65,9 +65,9 @@ namespace TelecontrolCore.Data.Plausibility
             {
                 // A duplicate needs the same address and the same concrete type; different object
                 // types may share an address.
-                IInfoObjectServer currentSubnode = cASDU.Subnodes.Cast<IInfoObjectServer>().ToList().Find(x => x != itfElement && x.ObjectAddr == itfElement.ObjectAddr && x.GetType() == itfElement.GetType());
+                IInfoObjectServer duplicateSubnode = cASDU.Subnodes.Cast<IInfoObjectServer>().ToList().Find(x => x != itfElement && x.ObjectAddr == itfElement.ObjectAddr && x.GetType() == itfElement.GetType());
 
-                if (currentSubnode != null && !lstUsed.Contains(currentSubnode))
+                if (duplicateSubnode != null && !lstUsed.Contains(duplicateSubnode))
                 {
                     lstUsed.Add(itfElement);
                     xValid = false;
