@@ -588,7 +588,7 @@ namespace TelecontrolCore.Data.XML
 
       List<CProperty> lstProps = new List<CProperty>();
 
-      foreach (IBaseElement element in (IEnumerable<IBaseElement>)cProject)
+      foreach (IBaseElement element in cProject)
       {
         lstProps.AddRange(element.Properties.FindAll(x => !String.IsNullOrEmpty(x.Value.Value)));
       }
