@@ -266,26 +266,26 @@ namespace TelecontrolCore.Data.SSH
             // Without a catalogue entry, the version fields keep their defaults.
             if (CDBConnector.Get_Overview().Exists(x => x.OrderNum == OrderNum))
             {
-                CSQLBootproject xLatestBootProject = CDBConnector.Get_ProjectEntry(OrderNum, FirmwareDetail);
+                CSQLBootproject cLatestBootProject = CDBConnector.Get_ProjectEntry(OrderNum, FirmwareDetail);
                 // The device's version is compared with the latest boot project for this order
                 // number and firmware detail.
-                VersionInfo = IsNewVersion(sVersion, xLatestBootProject.Version);
+                VersionInfo = IsNewVersion(sVersion, cLatestBootProject.Version);
 
                 if (VersionInfo == Enum_Bootproject_Version.NewPatch)
                 {
-                    Project_VersionNew = xLatestBootProject.Version;
+                    Project_VersionNew = cLatestBootProject.Version;
                     Project_VersionNewTooltip = CLanguageModel.GetText("msgDeviceVersionNew");
                     Project_VersionForeground = (SolidColorBrush)new BrushConverter().ConvertFrom("#FFF3AB2C");
                 }
                 else if (VersionInfo == Enum_Bootproject_Version.NewVersion)
                 {
-                    Project_VersionNew = xLatestBootProject.Version;
+                    Project_VersionNew = cLatestBootProject.Version;
                     Project_VersionNewTooltip = CLanguageModel.GetText("msgDeviceVersionUpdateNecessary");
                     Project_VersionForeground = Brushes.Red;
                 }
                 else if (VersionInfo == Enum_Bootproject_Version.OldVersion)
                 {
-                    Project_VersionNew = xLatestBootProject.Version;
+                    Project_VersionNew = cLatestBootProject.Version;
                     Project_VersionNewTooltip = CLanguageModel.GetText("msgDeviceVersionConfiguratorUpdateNecessary");
                     Project_VersionForeground = Brushes.Red;
                     DeviceError = true;
@@ -299,7 +299,7 @@ namespace TelecontrolCore.Data.SSH
                     // When the versions match but no telecontrol application is present, the
                     // latest version is still offered.
                     if (!IsTelecontrolApplicationAvailable)
-                        Project_VersionNew = xLatestBootProject.Version;
+                        Project_VersionNew = cLatestBootProject.Version;
                 }
             }
         }
