@@ -388,7 +388,6 @@ namespace TelecontrolCore.Data.SSH
         public CDeviceInfo GetDeviceInfo()
         {
             CDeviceInfo cDeviceInfo = null;
-            Stream sutStream = new MemoryStream();
             try
             {
                 SshClient cSshClient = new SshClient(_IP, _User, _Password);
@@ -661,15 +660,15 @@ namespace TelecontrolCore.Data.SSH
                 // than an old one.
                 cDeviceInfo.Project_Version = string.Empty;
                 ScpClient cScpClient = new ScpClient(_IP, _User, _Password);
-                Stream sutStream = new MemoryStream();
+                Stream sKBusStream = new MemoryStream();
                 cScpClient.Connect();
-                cScpClient.Download(C_KBUS_FILE, sutStream);
+                cScpClient.Download(C_KBUS_FILE, sKBusStream);
                 cScpClient.Disconnect();
-                sutStream.Position = 0;
+                sKBusStream.Position = 0;
                 // The first line of KBusCfg.csv holds title;version;date, with an optional fourth
                 // field. Any other field count leaves the title and date unchanged and the version
                 // empty. An empty file makes ReadLine return null, and the exception is ignored.
-                string[] sData = new StreamReader(sutStream).ReadLine().Split(new Char[] { ';' });
+                string[] sData = new StreamReader(sKBusStream).ReadLine().Split(new Char[] { ';' });
                 if ((sData.Length == 3) || (sData.Length == 4))
                 {
                     cDeviceInfo.Project_Title = sData[0];
