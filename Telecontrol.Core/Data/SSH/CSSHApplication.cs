@@ -596,7 +596,7 @@ namespace TelecontrolCore.Data.SSH
                     if (CDBConnector.Get_Overview().Exists(x => x.OrderNum == sOrderNum))
                     {
                         //Runtime configuration file
-                        Stream sMappingStr = new MemoryStream(Encoding.ASCII.GetBytes("[CmpApp]\nApplication.1=OblerioAppRTU\n[SysFileMap]"));
+                        Stream sRuntimeCfgStream = new MemoryStream(Encoding.ASCII.GetBytes("[CmpApp]\nApplication.1=OblerioAppRTU\n[SysFileMap]"));
                         // Only the order number is checked against the overview. If no entry
                         // matches the firmware value, any error from reading cResult's fields goes
                         // to the catch, and the method returns null.
@@ -605,7 +605,7 @@ namespace TelecontrolCore.Data.SSH
 
                         cScpClient.Upload(new MemoryStream(cResult.Bootproject), C_DEVICE_App_Name);
                         cScpClient.Upload(new MemoryStream(cResult.BootprojectCRC), C_DEVICE_AppCRC_Name);
-                        cScpClient.Upload(sMappingStr, C_DEVICE_AppCFG_Name);
+                        cScpClient.Upload(sRuntimeCfgStream, C_DEVICE_AppCFG_Name);
                         // The web view is optional. It is uploaded as one zip and unpacked on the
                         // device once the SCP session has closed.
                         if (cWebvisu != null) cScpClient.Upload(new MemoryStream(cWebvisu.ZIP), C_DEVICE_Visu);
