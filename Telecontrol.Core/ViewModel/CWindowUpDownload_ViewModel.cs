@@ -114,7 +114,7 @@ namespace TelecontrolCore.ViewModel
                     {
                         // If there is no boot project, the user is offered the wizard. Declining
                         // leaves bFinished false, so the transfer below still runs.
-                        if (!cSSHApplication.ExitsBootproject(cSshClient))
+                        if (!cSSHApplication.ExistsBootproject(cSshClient))
                         {
                             cSshClient.Disconnect();
 

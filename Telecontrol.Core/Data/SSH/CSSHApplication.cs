@@ -321,7 +321,7 @@ namespace TelecontrolCore.Data.SSH
         /// Application folder only when OblerioAppRTU cannot be listed. Any SSH failure is shown to
         /// the user and then rethrown as a plain Exception, so the caller must catch it.
         /// </summary>
-        public bool ExitsBootproject(SshClient cSshClient)
+        public bool ExistsBootproject(SshClient cSshClient)
         {
             bool bResult = false;
             try
