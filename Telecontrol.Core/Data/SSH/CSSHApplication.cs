@@ -266,7 +266,7 @@ namespace TelecontrolCore.Data.SSH
                         // The leading space does not change how the shell runs the command. The
                         // output is not checked, so an already existing directory does not stop
                         // the install.
-                        GetSSHCommandResult(cSshClient, " mkdir /home/codesys/PlcLogic/OblerioAppRTU/");
+                        GetSSHCommandResult(cSshClient, " mkdir " + C_DEVICE_App_Path);
                         GetSSHCommandResult(cSshClient, C_DEVICE_ORDER_NUM);
                         GetSSHCommandResult(cSshClient, "chmod -R 755 /home/codesys/OblerioAppRTU_Para/");
                         GetSSHCommandResult(cSshClient, "chown -R admin:admin /home/codesys/OblerioAppRTU_Para/");
@@ -621,10 +621,10 @@ namespace TelecontrolCore.Data.SSH
                     if (cWebvisu != null)
                     {
                         //Unzip Webvisu on Device
-                        GetSSHCommandResult(cSshClient, "unzip -o /home/codesys/PlcLogic/visu.zip -d /home/codesys/PlcLogic");
+                        GetSSHCommandResult(cSshClient, "unzip -o " + C_DEVICE_Visu + " -d /home/codesys/PlcLogic");
                         // The zip is removed after unpacking so it is not left behind in PlcLogic.
                         // unzip -o overwrites existing web view files without asking.
-                        GetSSHCommandResult(cSshClient, "rm /home/codesys/PlcLogic/visu.zip");
+                        GetSSHCommandResult(cSshClient, "rm " + C_DEVICE_Visu);
                     }
                 }
                 else
