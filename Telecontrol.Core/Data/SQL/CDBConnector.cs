@@ -164,19 +164,19 @@ namespace TelecontrolCore.Data.SQL
                                      BootprojectCRC = r.Field<byte[]>("ProjectCRC")
                                  };
 
-                    List<CSQLBootproject> lBDPrjects = result.ToList();
+                    List<CSQLBootproject> lDBProjects = result.ToList();
 
                     // Versions are compared as numbers, so "1.10" ranks above "1.9"; a version that
                     // is no number ranks lowest. When a firmware is given, the newest version of
                     // that firmware is taken.
-                    string sMaxVersion = lBDPrjects.Where(x => string.IsNullOrEmpty(sFirmware) || x.Firmware == sFirmware)
+                    string sMaxVersion = lDBProjects.Where(x => string.IsNullOrEmpty(sFirmware) || x.Firmware == sFirmware)
                                                    .OrderBy(x => Version.TryParse(x.Version, out Version xVersion) ? xVersion : new Version()).LastOrDefault()?.Version;
 
                     // With no matching rows, sMaxVersion is null and Find returns null as well.
                     if (!string.IsNullOrEmpty(sFirmware))
-                        cDBEntry = lBDPrjects.Find(x => x.Version == sMaxVersion && x.Firmware == sFirmware);
+                        cDBEntry = lDBProjects.Find(x => x.Version == sMaxVersion && x.Firmware == sFirmware);
                     else
-                        cDBEntry = lBDPrjects.Find(x => x.Version == sMaxVersion);
+                        cDBEntry = lDBProjects.Find(x => x.Version == sMaxVersion);
 
                 }
                 catch (Exception e)
@@ -325,11 +325,11 @@ namespace TelecontrolCore.Data.SQL
                                      ZIP = r.Field<byte[]>("ZIP")
                                  };
 
-                    List<CSQLWebvisu> lBDPrjects = result.ToList();
+                    List<CSQLWebvisu> lDBEntries = result.ToList();
 
                     // Only the first row returned is used, and SQLite guarantees no order without
                     // ORDER BY. When the table is empty, the result is null.
-                    cDBEntry = lBDPrjects.FirstOrDefault();
+                    cDBEntry = lDBEntries.FirstOrDefault();
 
                 }
                 catch (Exception e)
