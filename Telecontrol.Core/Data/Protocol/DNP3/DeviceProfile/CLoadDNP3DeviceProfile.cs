@@ -207,29 +207,29 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
                 foreach (XmlNode tnNode in xmlNodeList[0].ChildNodes)
                 {
           
-                    foreach (XmlNode tnPoint in tnNode.ChildNodes)
+                    foreach (XmlNode tnDataPoints in tnNode.ChildNodes)
                     {
-                        if (tnPoint.Name == "dataPoints")
+                        if (tnDataPoints.Name == "dataPoints")
                         {
                             // This is reset per dataPoints list, so the group's start index is
                             // taken only from the first point created in each list.
                             IDataObject itfLastDataObject = null;
 
-                            foreach (XmlNode tnPoints in tnPoint.ChildNodes)
+                            foreach (XmlNode tnDataPoint in tnDataPoints.ChildNodes)
                             {
                                 List<Type> atDataObjects = new List<Type>(Assembly.GetExecutingAssembly().GetTypes().ToList().Where(t => t.Namespace == "TelecontrolCore.Data.Protocol.DNP3.DataObject"));
                                 List<Type> atGroup = new List<Type>(Assembly.GetExecutingAssembly().GetTypes().ToList().Where(t => t.Namespace == "TelecontrolCore.Data.Protocol.DNP3.Group"));
 
                                 // Types are matched when their lower-cased name contains the
                                 // element name. The first match in GetTypes order wins.
-                                Type tRoot = atDataObjects.Find(x => x.Name.ToLower().IndexOf(tnPoints.Name.ToLower()) != -1);
-                                Type tGrp = atGroup.Find(x => x.Name.ToLower().IndexOf(tnPoints.Name.ToLower()) != -1);
+                                Type tDataObject = atDataObjects.Find(x => x.Name.ToLower().IndexOf(tnDataPoint.Name.ToLower()) != -1);
+                                Type tGrp = atGroup.Find(x => x.Name.ToLower().IndexOf(tnDataPoint.Name.ToLower()) != -1);
 
                                 // "doubleBitInput" matches no type name by substring, so it is
                                 // mapped explicitly.
-                                if (tRoot == null && tnPoints.Name == "doubleBitInput")
+                                if (tDataObject == null && tnDataPoint.Name == "doubleBitInput")
                                 {
-                                    tRoot = typeof(CDoubleBinInput);
+                                    tDataObject = typeof(CDoubleBinInput);
                                     tGrp = typeof(CGrpDoubleBinInput);
 
                                 }
@@ -237,15 +237,15 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
                                 // A point is skipped when its type, its group type or the group
                                 // node under the server cannot be found.
                                 IBaseElement itfGrpParent = _cProject.GetAllSubnodes(itfServer).Find(x => x.GetType() == tGrp);
-                                if (tRoot != null && tGrp != null && itfGrpParent != null)
+                                if (tDataObject != null && tGrp != null && itfGrpParent != null)
                                 {
                                     if (itfLastDataObject == null)
-                                        Set_StartIndex(tnPoints, tGrp);
+                                        Set_StartIndex(tnDataPoint, tGrp);
 
-                                    itfLastDataObject = (IDataObject)Activator.CreateInstance(tRoot);
+                                    itfLastDataObject = (IDataObject)Activator.CreateInstance(tDataObject);
                                     _cProject.Add(itfGrpParent.ID, itfLastDataObject);
 
-                                    Manipulate_DataPoint(itfLastDataObject, tnPoints);
+                                    Manipulate_DataPoint(itfLastDataObject, tnDataPoint);
                                 }
                                 
                             }
