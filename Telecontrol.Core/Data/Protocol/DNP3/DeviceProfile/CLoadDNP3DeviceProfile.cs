@@ -358,8 +358,8 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
 
             if (tnSearchedNode != null)
             {
-                List<XmlNode> atPoint = new List<XmlNode>(tnSearchedNode.Cast<XmlNode>());
-                tnValue = atPoint.Find(x => x.Name == sNodeName);
+                List<XmlNode> atNodes = new List<XmlNode>(tnSearchedNode.Cast<XmlNode>());
+                tnValue = atNodes.Find(x => x.Name == sNodeName);
             }
 
             return tnValue;
@@ -461,9 +461,9 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
         /// Sets GrpStartIx on the first project element of the group type. This applies when an
         /// "index" child parses as a number.
         /// </summary>
-        static private void Set_StartIndex(XmlNode tnPoint, Type tGrp)
+        static private void Set_StartIndex(XmlNode tnDataPoint, Type tGrp)
         {
-            foreach (XmlNode tnNode in tnPoint.ChildNodes)
+            foreach (XmlNode tnNode in tnDataPoint.ChildNodes)
             {
                 // IsNumeric accepts any number style in the invariant culture, so values like
                 // "1e2" or "1.5" also pass.
