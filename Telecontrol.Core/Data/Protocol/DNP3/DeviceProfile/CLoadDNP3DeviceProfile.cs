@@ -493,8 +493,7 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
         static private bool IsNumeric(object Expression)
         {
             double retNum;
-            bool isNum = Double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
-            return isNum;
+            return Double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
         }
 
         /// <summary>
