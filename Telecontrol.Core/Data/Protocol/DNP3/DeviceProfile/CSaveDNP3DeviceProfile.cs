@@ -191,8 +191,8 @@ namespace TelecontrolCore.Data.Protocol.DNP3.DeviceProfile
                 // When the PermittedIP flag is set, only listed addresses may connect. Otherwise
                 // connections from any address are allowed. Only the first permitted address is
                 // exported, written just above.
-                string allowsAll = itfEthernet.GetPropertyValueByName<bool>("PermittedIP") ? "basedOnListOfIPAddresses" : "allowsAll";
-                EditNode_Name(new string[] { "networkConfig", "tcpConnectionEstablishment", "currentValue" }, allowsAll);
+                string sTcpConnectionEstablishment = itfEthernet.GetPropertyValueByName<bool>("PermittedIP") ? "basedOnListOfIPAddresses" : "allowsAll";
+                EditNode_Name(new string[] { "networkConfig", "tcpConnectionEstablishment", "currentValue" }, sTcpConnectionEstablishment);
 
                 //Unsolicited
                 EditNode_Name(new string[] { "unsolicitedConfig", "supportsUnsolicitedReporting", "currentValue" }, itfEthernet.GetPropertyValueByName<string>("Unsolicited") != "0" ? "on" : "off");
