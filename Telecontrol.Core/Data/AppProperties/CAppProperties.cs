@@ -358,11 +358,10 @@ namespace TelecontrolCore.Data.AppProperties
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
 
             byte[] Originaldata = Encoding.UTF8.GetBytes(sText);
-            String PublicKey = C_RSA_PUBLIC_KEY;
 
             try
             {
-                rsa.FromXmlString(PublicKey);
+                rsa.FromXmlString(C_RSA_PUBLIC_KEY);
                 return Convert.ToBase64String(rsa.Encrypt(Originaldata, true));
             }
             finally
@@ -380,11 +379,10 @@ namespace TelecontrolCore.Data.AppProperties
         public static string Decryption(string sText)
         {
             RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(1024);
-            String PrivateKey = C_RSA_PRIVATE_KEY;
 
             try
             {
-                rsa.FromXmlString(PrivateKey);
+                rsa.FromXmlString(C_RSA_PRIVATE_KEY);
                 byte[] encryptedData = Convert.FromBase64String(sText);
                 byte[] decryptedData = rsa.Decrypt(encryptedData, true);
                 return Encoding.UTF8.GetString(decryptedData);
