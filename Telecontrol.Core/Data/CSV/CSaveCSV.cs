@@ -124,22 +124,22 @@ namespace TelecontrolCore.Data.CSV
 
         private static void Create_Header(IBaseElement itfElement, StreamWriter swStreamWriter)
         {
-            string sLine = string.Empty;
-            string sLine2 = string.Empty;
+            string sDescriptionLine = string.Empty;
+            string sNameLine = string.Empty;
             foreach (CProperty cProp in itfElement.Properties)
             {
                 // The filter must match Create_Properties exactly so values line up with the name
                 // row.
                 if (cProp.Value.Save == true || cProp.Name == "Index")
                 {
-                    sLine = sLine + (string.IsNullOrEmpty(sLine) ? string.Empty : ";") + cProp.Description.GetText();
-                    sLine2 = sLine2 + (string.IsNullOrEmpty(sLine2) ? string.Empty : ";") + cProp.Name;
+                    sDescriptionLine = sDescriptionLine + (string.IsNullOrEmpty(sDescriptionLine) ? string.Empty : ";") + cProp.Description.GetText();
+                    sNameLine = sNameLine + (string.IsNullOrEmpty(sNameLine) ? string.Empty : ";") + cProp.Name;
                 }
             }
             // The name row comes first because import reads names in state 1 and skips the
             // description row in state 2.
-            swStreamWriter.WriteLine(sLine2);
-            swStreamWriter.WriteLine(sLine);
+            swStreamWriter.WriteLine(sNameLine);
+            swStreamWriter.WriteLine(sDescriptionLine);
         }
 
         private static void Create_Properties(IBaseElement itfElement, StreamWriter swStreamWriter)
