@@ -94,12 +94,12 @@ namespace TelecontrolPlugIn.CODESYS
         {
             // The task goes under the application's task configuration; one is added only when the
             // application has none, since a host allows one per application.
-            Guid _guidTaskConfig = SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, _applicationGuid).SubObjectGuids
+            Guid guidTaskConfig = SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, _applicationGuid).SubObjectGuids
                 .FirstOrDefault(x => typeof(ITaskConfigObject).IsAssignableFrom(SystemInstances.ObjectMgr.GetMetaObjectStub(_iProjectHandle, x).ObjectType));
-            if (_guidTaskConfig == Guid.Empty)
+            if (guidTaskConfig == Guid.Empty)
             {
                 IObject iTaskConfig = _CODEYS_ComponentManager.CreateInstance<IObject>(GUID_TASKCONFIGOBJECT);
-                _guidTaskConfig = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, _applicationGuid, Guid.NewGuid(), iTaskConfig, "TaskConfig", -1);
+                guidTaskConfig = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, _applicationGuid, Guid.NewGuid(), iTaskConfig, "TaskConfig", -1);
             }
 
             // Replace semantics: an existing task of this name is removed first. Only the first
@@ -117,9 +117,9 @@ namespace TelecontrolPlugIn.CODESYS
                 // task.
                 taskObj.POUs.Add(taskObj.CreatePOU(sPOUName));
 
-                Guid _taskID = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, _guidTaskConfig, Guid.NewGuid(), taskObj, sTaskName, -1);
+                Guid guidTask = SystemInstances.ObjectMgr.AddObject(_iProjectHandle, guidTaskConfig, Guid.NewGuid(), taskObj, sTaskName, -1);
 
-                SystemInstances.ObjectMgr.ObjectFactoryManager.GetFactory(GUID_TASKCONFIGFACTORY).ObjectCreated(_iProjectHandle, _taskID);
+                SystemInstances.ObjectMgr.ObjectFactoryManager.GetFactory(GUID_TASKCONFIGFACTORY).ObjectCreated(_iProjectHandle, guidTask);
             }
         }
 

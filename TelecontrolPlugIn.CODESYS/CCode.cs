@@ -46,7 +46,7 @@ namespace TelecontrolPlugIn.CODESYS
 
             try
             {
-                var COMP_CAutomationPlatform = new CAutomationPlatform(cComponentManager, guidApplication);
+                var cAutomationPlatform = new CAutomationPlatform(cComponentManager, guidApplication);
 
                 // Objects are generated only with more than one project element. With one element
                 // or none, the task, program and GVL are removed.
@@ -54,19 +54,19 @@ namespace TelecontrolPlugIn.CODESYS
                 {
                     // Cyclic task at priority 15 every 20 ms. The task and program names must
                     // match the ones used in Remove_All.
-                    COMP_CAutomationPlatform.Create_Task("TelecontrolTask", "prgOblerioAppRTU", "15", "t#20ms");
+                    cAutomationPlatform.Create_Task("TelecontrolTask", "prgOblerioAppRTU", "15", "t#20ms");
 
-                    COMP_CAutomationPlatform.Create_POU("prgOblerioAppRTU", Code_OblerioAppRTU(COMP_CAutomationPlatform));
-                    COMP_CAutomationPlatform.Create_GVL("GVOblerioAppRTU", Code_GVL());
+                    cAutomationPlatform.Create_POU("prgOblerioAppRTU", Code_OblerioAppRTU(cAutomationPlatform));
+                    cAutomationPlatform.Create_GVL("GVOblerioAppRTU", Code_GVL());
 
                     // Runs last. If an earlier step throws, the objects already created stay and
                     // the library is not added.
-                    COMP_CAutomationPlatform.AddLib("OblerioAppRTU");
+                    cAutomationPlatform.AddLib("OblerioAppRTU");
 
                 }
                 else
                 {
-                    COMP_CAutomationPlatform.Remove_All("prgOblerioAppRTU", "TelecontrolTask", "GVOblerioAppRTU");
+                    cAutomationPlatform.Remove_All("prgOblerioAppRTU", "TelecontrolTask", "GVOblerioAppRTU");
                 }
             }
             catch (Exception e)
@@ -206,9 +206,9 @@ namespace TelecontrolPlugIn.CODESYS
             {
                 // A signal counts as connected when any project property value equals its ID or
                 // PreProcessID as text.
-                bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
+                bool bIsConnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.I && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.I && cSignal.SignalType != ENUM_SignalType.Local && bIsConnected)
                 {
                     if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
@@ -234,9 +234,9 @@ namespace TelecontrolPlugIn.CODESYS
             //di signals outputs
             foreach (CSignal cSignal in CDataManager.MappingList.Current.GetSignals())
             {
-                bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
+                bool bIsConnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsConnected)
                 {
                     if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
@@ -280,9 +280,9 @@ namespace TelecontrolPlugIn.CODESYS
             //di signals
             foreach (CSignal cSignal in CDataManager.MappingList.Current.GetSignals())
             {
-                bool bIsDICOnnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
+                bool bIsConnected = this._lListOfAllProjectProperties.Exists(x => (x.Value.Value == cSignal.ID.ToString() || x.Value.Value == cSignal.PreProcessID.ToString()));
 
-                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsDICOnnected)
+                if (cSignal.DataTypeDir == ENUM_DataTypeDir.O && cSignal.SignalType != ENUM_SignalType.Local && bIsConnected)
                 {
                     if (cSignal.DataType == ENUM_DataType.BOOL)
                     {
